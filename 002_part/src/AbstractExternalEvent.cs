@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class AbstractExternalEvent : MonoBehaviour {
+	public AbstractExternalEvent() {
+	}
+
+	public virtual void  Execute() {
+	}
+
+}

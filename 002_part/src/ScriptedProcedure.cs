@@ -1,0 +1,568 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Runs its event list once its trigger fires. With destroyAfter set, the game object is destroyed
+/// after the last event; otherwise the list can run again.
+/// </summary>
+[Serializable]
+[AddComponentMenu("Hero/Scripted procedure")]
+public class ScriptedProcedure : MonoBehaviour
+{
+	[DoNotSerialize]
+	public ScriptingProcedureTriggerType triggerEvent = ScriptingProcedureTriggerType.external;
+	[DoNotSerialize]
+	public GameObject[] triggeringSubjects;
+	[DoNotSerialize]
+	public bool oneTriggeringSubjectSuffice;
+	[DoNotSerialize]
+	public bool saveAfter;
+	[DoNotSerialize]
+	public bool destroyAfter = true;
+	[DoNotSerialize]
+	[HideInInspector]
+	public GameObject[] secondaryTriggeringSubjects;
+	public List<ScriptedProcedure_informer_destroy> destroyInformers;
+	[DoNotSerialize]
+	[HideInInspector]
+	public C_ScriptedEvent[] events = new C_ScriptedEvent[1];
+	/// <summary>
+	/// -1 means idle. Values at or past events.Length make Update destroy the object.
+	/// </summary>
+	[SerializeThis]
+	private int actualEventToExecute = -1;
+	[SerializeThis]
+	private float endExecutionTime = -1f;
+	[SerializeThis]
+	private bool[] triggeringSubjectsArrived;
+	[DoNotSerialize]
+	[HideInInspector]
+	public Transform objectThatTriggeredMe;
+	private object gObject;
+	private bool noEnemyNearbyProcedure_playerIn;
+	private bool canUpdate;
+	public void OnTriggerEnter(Collider other)
+	{
+		if (triggerEvent != ScriptingProcedureTriggerType.onTriggerEnteredBySubject)
+		{
+			if (triggerEvent != ScriptingProcedureTriggerType.subjectInNoEvilAround)
+			{
+				return;
+			}
+			// If enemies are near, the procedure registers for periodic rechecks until the subject
+			// leaves.
+			if (!this.CheckForNearbyEnemiesAndExecute())
+			{
+				GlobalUpdater.RegisterNoEvilNearbyProcedure(this);
+				noEnemyNearbyProcedure_playerIn = true;
+			}
+		}
+		else
+		{
+			TryExecute(other.gameObject);
+		}
+	}
+	public void OnTriggerExit(Collider other)
+	{
+		if (triggerEvent == ScriptingProcedureTriggerType.onTriggerExitedBySubject)
+		{
+			// Fires on any collider leaving; the exit path does not check triggeringSubjects.
+			Execute(true);
+		}
+		else if (triggerEvent == ScriptingProcedureTriggerType.subjectInNoEvilAround)
+		{
+			GlobalUpdater.UnregisterNoEvilNearbyProcedure(this);
+			noEnemyNearbyProcedure_playerIn = false;
+		}
+	}
+	public void OnCollisionEnter(Collision collis)
+	{
+		if (triggerEvent == ScriptingProcedureTriggerType.onCollisionWithSubject)
+		{
+			TryExecute(collis.gameObject);
+		}
+	}
+	public void OnDestroy()
+	{
+		// Destruction caused by quitting, level loading or save restoring must not count as an
+		// onDestroy trigger.
+		if (!GlobalUpdater.appIsQuitting && !GUIController.anotherLevelLoading && !LevelSerializer.IsDeserializing)
+		{
+			if (triggerEvent == ScriptingProcedureTriggerType.onDestroy)
+			{
+				Execute(true);
+			}
+		}
+	}
+	public void Start()
+	{
+		canUpdate = false;
+		gObject = gameObject;
+		int num = (triggeringSubjects == null) ? 0 : triggeringSubjects.Length;
+		// The array is rebuilt here, so arrival flags never survive Start. One flag per subject,
+		// matched by index.
+		triggeringSubjectsArrived = new bool[num];
+		for (int i = 0; i < triggeringSubjectsArrived.Length; i++)
+		{
+			triggeringSubjectsArrived[i] = false;
+		}
+		// A restored procedure skips onCreate here; OnDeserialized replays it after a short wait
+		// instead.
+		if (LevelSerializer.IsDeserializing)
+		{
+			return;
+		}
+		if (triggerEvent == ScriptingProcedureTriggerType.onCreate)
+		{
+			Execute(true);
+		}
+		canUpdate = true;
+	}
+	public IEnumerator OnDeserialized()
+	{
+		// The 0.1 s wait gives restored objects time to settle before onCreate events run again.
+		if (base.enabled && triggerEvent == ScriptingProcedureTriggerType.onCreate)
+		{
+			yield return new WaitForSeconds(0.1f);
+			Execute(true);
+		}
+		if (triggerEvent == ScriptingProcedureTriggerType.onSubjectsDestroyed)
+		{
+			if (destroyInformers == null)
+			{
+				destroyInformers = new List<ScriptedProcedure_informer_destroy>();
+			}
+			ScriptedProcedure_informer_destroy scriptedProcedure_informer_destroy = null;
+			GameObject[] array = triggeringSubjects;
+			for (int i = 0; i < array.Length; i++)
+			{
+				GameObject gameObject = array[i];
+				if (!(gameObject == null))
+				{
+					scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject.GetComponent(typeof(ScriptedProcedure_informer_destroy));
+					// Reuses an informer that was restored with the subject, so each subject gets
+					// at most one. Only newly added ones are tracked in the list.
+					if (scriptedProcedure_informer_destroy == null)
+					{
+						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+						scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
+						destroyInformers.Add(scriptedProcedure_informer_destroy);
+					}
+				}
+			}
+			GameObject[] array2 = secondaryTriggeringSubjects;
+			for (int i = 0; i < array2.Length; i++)
+			{
+				GameObject gameObject2 = array2[i];
+				if (!(gameObject2 == null))
+				{
+					HealthController[] componentsInChildren = gameObject2.GetComponentsInChildren<HealthController>();
+					int j = 0;
+					int num = componentsInChildren.Length;
+					while (j < num)
+					{
+						HealthController healthController = componentsInChildren[j];
+						GameObject gameObject3 = healthController.gameObject;
+						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject3.GetComponent(typeof(ScriptedProcedure_informer_destroy));
+						if (scriptedProcedure_informer_destroy == null)
+						{
+							scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject3.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+							scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
+							destroyInformers.Add(scriptedProcedure_informer_destroy);
+						}
+						j++;
+					}
+				}
+			}
+			// With no informers tracked, the procedure would never be told of a destruction, so it
+			// executes at once.
+			if (destroyInformers.Count == 0)
+			{
+				Execute(true);
+			}
+		}
+		canUpdate = true;
+	}
+	public void Awake()
+	{
+		if (triggerEvent == ScriptingProcedureTriggerType.onSubjectsDestroyed)
+		{
+			int num = 0;
+			destroyInformers = new List<ScriptedProcedure_informer_destroy>();
+			ScriptedProcedure_informer_destroy scriptedProcedure_informer_destroy = null;
+			GameObject[] array = triggeringSubjects;
+			for (int i = 0; i < array.Length; i++)
+			{
+				GameObject gameObject = array[i];
+				if (!(gameObject == null))
+				{
+					// Unlike OnDeserialized, this adds an informer without checking for an
+					// existing one.
+					scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+					scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
+					destroyInformers.Add(scriptedProcedure_informer_destroy);
+					num++;
+				}
+			}
+			GameObject[] array2 = secondaryTriggeringSubjects;
+			for (int i = 0; i < array2.Length; i++)
+			{
+				GameObject gameObject2 = array2[i];
+				if (!(gameObject2 == null))
+				{
+					HealthController[] componentsInChildren = gameObject2.GetComponentsInChildren<HealthController>();
+					int j = 0;
+					int num2 = componentsInChildren.Length;
+					while (j < num2)
+					{
+						GameObject gameObject3 = componentsInChildren[j].gameObject;
+						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject3.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+						scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
+						destroyInformers.Add(scriptedProcedure_informer_destroy);
+						num++;
+						j++;
+					}
+				}
+			}
+			// No subjects to watch means the condition already holds. The restore path handles
+			// this case itself.
+			if (num == 0 && !LevelSerializer.IsDeserializing)
+			{
+				Execute(true);
+			}
+		}
+		canUpdate = true;
+	}
+	public void SubjectDestroyed(ScriptedProcedure_informer_destroy di)
+	{
+		if (destroyInformers != null)
+		{
+			// The destroyed subject may still compare non-null during OnDestroy, so it is excluded
+			// by reference below.
+			destroyInformers.Remove(di);
+		}
+		if (triggerEvent != ScriptingProcedureTriggerType.onSubjectsDestroyed)
+		{
+			return;
+		}
+		if (oneTriggeringSubjectSuffice)
+		{
+			Execute(true);
+			return;
+		}
+		int num = 0;
+		GameObject[] array = triggeringSubjects;
+		for (int i = 0; i < array.Length; i++)
+		{
+			GameObject x = array[i];
+			if (x != null && x != di.gameObject)
+			{
+				num++;
+			}
+		}
+		GameObject[] array2 = secondaryTriggeringSubjects;
+		for (int i = 0; i < array2.Length; i++)
+		{
+			GameObject x = array2[i];
+			if (x != null && x != di.gameObject)
+			{
+				num++;
+			}
+		}
+		// Executes when no other subject remains, or when every tracked informer has reported.
+		if (num == 0 || destroyInformers.Count == 0)
+		{
+			Execute(true);
+		}
+	}
+	public bool CheckForNearbyEnemiesAndExecute()
+	{
+		if (GlobalUpdater.appIsQuitting)
+		{
+			return false;
+		}
+		Transform transform = null;
+		// Scene 14 counts non-follower FollowerControllers as enemies. 625 is a squared distance,
+		// so the check radius is 25 units.
+		if (Application.loadedLevel == 14)
+		{
+			FollowerController[] array = (FollowerController[])UnityEngine.Object.FindObjectsOfType(typeof(FollowerController));
+			FollowerController[] array2 = array;
+			for (int i = 0; i < array2.Length; i++)
+			{
+				FollowerController followerController = array2[i];
+				if (followerController.followerType != FollowerType.follower)
+				{
+					transform = followerController.myTransform;
+					if (transform != null && (transform.position - base.transform.position).sqrMagnitude <= 625f)
+					{
+						return false;
+					}
+				}
+			}
+		}
+		else
+		{
+			int num = 0;
+			foreach (List<Transform> allEvilUnit in GlobalUpdater.allEvilUnits)
+			{
+				List<Transform> list = allEvilUnit;
+				foreach (Transform current in list)
+				{
+					transform = current;
+					// num above 1 skips the remaining units. num is set to 10 once a unit within
+					// 25 units is found, and then the outer loop breaks after this list.
+					if (num > 1 || !(transform != null) || !transform.gameObject.active)
+					{
+						continue;
+					}
+					if (!((transform.position - base.transform.position).sqrMagnitude > 625f))
+					{
+						num = 10;
+						// A nearby "Antihero" does not block execution, but it still stops further
+						// scanning.
+						if (transform.name != "Antihero")
+						{
+							return false;
+						}
+					}
+				}
+				// At most two unit lists are scanned, or one once an enemy is found nearby.
+				if (++num >= 2)
+				{
+					break;
+				}
+			}
+		}
+		Execute(true);
+		return true;
+	}
+	public void TryExecute(GameObject othersGO)
+	{
+		if (triggeringSubjects != null && triggeringSubjects.Length != 0)
+		{
+			for (int i = 0; i < triggeringSubjects.Length; i++)
+			{
+				if (triggeringSubjects[i] == othersGO)
+				{
+					// Only the first matching slot is marked. An object that is not a subject
+					// leaves the flags unchanged.
+					triggeringSubjectsArrived[i] = true;
+					break;
+				}
+			}
+		}
+		if (RequiredTrrigeringSubjectsArrived())
+		{
+			// Used as the parent of instantiated objects that have no parent of their own.
+			objectThatTriggeredMe = othersGO.transform;
+			Execute(true);
+		}
+	}
+	public bool RequiredTrrigeringSubjectsArrived()
+	{
+		int num;
+		if (oneTriggeringSubjectSuffice)
+		{
+			bool[] array = triggeringSubjectsArrived;
+			for (int i = 0; i < array.Length; i++)
+			{
+				if (array[i])
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+		// Null subjects count as already arrived. With no subjects, this returns true.
+		for (num = 0; num < triggeringSubjects.Length; num++)
+		{
+			if (!triggeringSubjectsArrived[num] && triggeringSubjects[num] != null)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+	public bool TotalDurationZero()
+	{
+		C_ScriptedEvent[] array = events;
+		for (int i = 0; i < array.Length; i++)
+		{
+			C_ScriptedEvent c_ScriptedEvent = array[i];
+			// Only delay events with duration over 0 make the procedure timed; every other event
+			// type is assumed instant.
+			if (c_ScriptedEvent.eventType == ScriptingEventType.delay && c_ScriptedEvent.duration > 0)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+	public float TotalDurationSum()
+	{
+		float num = 0f;
+		C_ScriptedEvent[] array = events;
+		for (int i = 0; i < array.Length; i++)
+		{
+			C_ScriptedEvent c_ScriptedEvent = array[i];
+			if (c_ScriptedEvent.eventType == ScriptingEventType.delay)
+			{
+				num += c_ScriptedEvent.duration;
+			}
+		}
+		return num;
+	}
+	public void Update()
+	{
+		if (GUIController.anotherLevelLoading)
+		{
+			return;
+		}
+		else if (actualEventToExecute >= events.Length)
+		{
+			UnityEngine.Object.Destroy(gameObject);
+		}
+		else
+		{
+			if (!canUpdate)
+			{
+				return;
+			}
+			// Rechecks about every 150 frames while the subject is inside the trigger.
+			if (noEnemyNearbyProcedure_playerIn && Time.frameCount % 150 == 0)
+			{
+				CheckForNearbyEnemiesAndExecute();
+			}
+			// Events run one per completion check, so at most one event advances per frame.
+			if (actualEventToExecute >= 0 && events[actualEventToExecute].Completed())
+			{
+				actualEventToExecute++;
+				if (actualEventToExecute < events.Length)
+				{
+					// The parent is set only for the Execute call and then cleared, so a later run
+					// can again use a new triggering object.
+					if (events[actualEventToExecute].eventType == ScriptingEventType.instantiateObject && events[actualEventToExecute].instantiateEventData.parent == null && objectThatTriggeredMe != null)
+					{
+						events[actualEventToExecute].instantiateEventData.parent = objectThatTriggeredMe;
+						events[actualEventToExecute].Execute(this);
+						events[actualEventToExecute].instantiateEventData.parent = null;
+					}
+					else
+					{
+						events[actualEventToExecute].Execute(this);
+					}
+				}
+				else
+				{
+					DoneExecuting();
+				}
+			}
+		}
+	}
+	public void Execute(bool canOutsourceExecution)
+	{
+		if (GUIController.anotherLevelLoading)
+		{
+			return;
+		}
+		// Clearing arrival flags and removing informers first means a repeat trigger must gather
+		// all subjects again.
+		int num = 0;
+		if (triggeringSubjectsArrived != null)
+		{
+			num = 0;
+			while (num < triggeringSubjectsArrived.Length)
+			{
+				triggeringSubjectsArrived[num] = false;
+				num++;
+			}
+		}
+		if (destroyInformers != null)
+		{
+			foreach (ScriptedProcedure_informer_destroy scriptedProcedure_informer_destroy in destroyInformers)
+			{
+				scriptedProcedure_informer_destroy.PleaseDestroyYourselfAndDontInformMe();
+			}
+			destroyInformers.Clear();
+		}
+		// All-instant lists run synchronously in this call.
+		if (TotalDurationZero())
+		{
+			C_ScriptedEvent[] array = events;
+			for (num = 0; num < array.Length; num++)
+			{
+				C_ScriptedEvent c_ScriptedEvent = array[num];
+				if (c_ScriptedEvent.eventType == ScriptingEventType.instantiateObject && c_ScriptedEvent.instantiateEventData.parent == null && objectThatTriggeredMe != null)
+				{
+					c_ScriptedEvent.instantiateEventData.parent = objectThatTriggeredMe;
+					c_ScriptedEvent.Execute(this);
+					c_ScriptedEvent.instantiateEventData.parent = null;
+				}
+				else
+				{
+					c_ScriptedEvent.Execute(this);
+				}
+			}
+			DoneExecuting();
+		}
+		else if (canOutsourceExecution)
+		{
+			if (!(Time.time < endExecutionTime))
+			{
+				// Subtracting 0.05 s lets a new run start slightly before the previous one's
+				// nominal end. Example: delays totalling 3 s at time 10 give 12.95.
+				endExecutionTime = Time.time + TotalDurationSum() - 0.05f;
+				// Timed execution is handed to a spawned helper, so this object may be destroyed
+				// right after.
+				GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Zzz_scriptedProcedureSaveHelper")) as GameObject;
+				obj.transform.position = base.transform.position;
+				((ScriptedProcedureSaveHelper)obj.GetComponent(typeof(ScriptedProcedureSaveHelper))).Set(gameObject, this);
+				if (destroyAfter)
+				{
+					// gObject guards against destroying the game object twice.
+					if (gObject != null)
+					{
+						UnityEngine.Object.Destroy(gameObject);
+					}
+					gObject = null;
+				}
+			}
+		}
+		else if (actualEventToExecute < 0)
+		{
+			actualEventToExecute = 0;
+			if (events[0].eventType == ScriptingEventType.instantiateObject && events[0].instantiateEventData.parent == null && objectThatTriggeredMe != null)
+			{
+				events[0].instantiateEventData.parent = objectThatTriggeredMe;
+				events[0].Execute(this);
+				events[0].instantiateEventData.parent = null;
+			}
+			else
+			{
+				events[0].Execute(this);
+			}
+		}
+	}
+	public void DoneExecuting()
+	{
+		if (saveAfter)
+		{
+			GlobalUpdater.RequestSave();
+		}
+		if (destroyAfter)
+		{
+			if (gObject != null)
+			{
+				UnityEngine.Object.Destroy(gameObject);
+			}
+			gObject = null;
+		}
+		else
+		{
+			// Resetting to -1 makes the procedure idle and able to run again.
+			actualEventToExecute = -1;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Values come from position; add new triggers after battle.
+/// </summary>
+[System.Serializable]
+public enum SoundTriggerType 
+{
+    onFirstEnter,
+    onEnter,
+    onStay,
+    
+    battle
+}
