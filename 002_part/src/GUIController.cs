@@ -207,18 +207,13 @@ public class GUIController : MonoBehaviour {
 					newSize = Mathf.Min(w,h);
 					w = newSize;
 					h = newSize;
-				} else if (h < w) {
-					// Scale for wide pictures: height capped at a quarter of the screen, the
+				} else {
+					// Scale for wide and tall pictures: height capped at a quarter of the screen, the
 					// texture height and the max-height fraction. Example: 400x200 texture, screen
 					// 600 high, max 1: min(600,150,200)/200 = 0.75, drawn at 300x150.
 					float ratio = Mathf.Min(Screen.height*tutorialPrevMaxH,Mathf.Min(Screen.height/4f,tutorialPrev.height))/tutorialPrev.height;
 					w = (int)(w*ratio);
 					h = (int)(h*ratio);
-				} else {
-					// newSize is still 0 for tall textures unless an earlier branch set it, so
-					// this integer division usually leaves a zero size.
-					h *= newSize / tutorialPrev.width;
-					w = newSize;
 				}
 				GUI.color = new Color(col2.r,col2.g,col2.b,1-tutorialTextureAlpha);
 				GUI.DrawTexture(new Rect(Screen.width-w-offset,Screen.height-h-offset,w,h),tutorialPrev,ScaleMode.ScaleToFit,true);
@@ -232,13 +227,10 @@ public class GUIController : MonoBehaviour {
 					newSize = Mathf.Min(w,h);
 					w = newSize;
 					h = newSize;
-				} else if (h < w) {
+				} else {
 					float ratio = Mathf.Min(Screen.height*tutorialTextureMaxH,Mathf.Min(Screen.height/4f,tutorialTexture.height))/tutorialTexture.height;
 					w = (int)(w*ratio);
 					h = (int)(h*ratio);
-				} else {
-					h *= newSize / tutorialTexture.width;
-					w = newSize;
 				}
 				GUI.color = new Color(col2.r,col2.g,col2.b,tutorialTextureAlpha);
 				GUI.DrawTexture(new Rect(Screen.width-w-offset,Screen.height-h-offset,w,h),tutorialTexture,ScaleMode.ScaleToFit,true);

@@ -35,7 +35,7 @@ public class HeroHeadCell : MonoBehaviour {
 	
 	[System.NonSerialized]
 	[HideInInspector]
-	public bool enabled = true;
+	public bool l25_enabled = true;
 
 	
 	public virtual void Start () {
@@ -115,7 +115,7 @@ public class HeroHeadCell : MonoBehaviour {
 			maxDist = heroTransform.localScale.x * .45f;
 			// Scale steps by at most 0.05 per frame (0.1 * 0.5), even after a long frame, so it
 			// oscillates around the target rather than landing on it.
-			if(enabled) scale = scale < targetScale * heroTransform.localScale.x ? scale + Mathf.Min(Time.deltaTime,0.1f)*0.5f : scale - Mathf.Min(Time.deltaTime,0.1f)*0.5f;
+			if(l25_enabled) scale = scale < targetScale * heroTransform.localScale.x ? scale + Mathf.Min(Time.deltaTime,0.1f)*0.5f : scale - Mathf.Min(Time.deltaTime,0.1f)*0.5f;
 			
 			
 			else if(scale > 0) scale -= Time.deltaTime;

@@ -1,0 +1,53 @@
+// Stand-in for the OUYA console SDK's in-app billing (OuyaSDK). It always answers "unpaid": no
+// receipts, and a purchase fails. Only a test may set TestOnly_Paid to have purchases succeed.
+using System.Collections.Generic;
+
+public static class OuyaSDK
+{
+	public interface IPurchaseListener
+	{
+		void OuyaPurchaseOnSuccess(Product product);
+		void OuyaPurchaseOnFailure(int errorCode, string errorMessage);
+		void OuyaPurchaseOnCancel();
+	}
+
+	public interface IGetReceiptsListener
+	{
+		void OuyaGetReceiptsOnSuccess(List<Receipt> receipts);
+		void OuyaGetReceiptsOnFailure(int errorCode, string errorMessage);
+		void OuyaGetReceiptsOnCancel();
+	}
+
+	public class Product { public string identifier; }
+
+	public class Receipt { public string identifier; }
+
+	// Tests only (nothing in the game sets it): purchases succeed and are listed as receipts.
+	public static bool TestOnly_Paid;
+
+	static readonly List<IPurchaseListener> purchaseListeners = new List<IPurchaseListener>();
+	static readonly List<IGetReceiptsListener> receiptsListeners = new List<IGetReceiptsListener>();
+	static readonly List<Receipt> receipts = new List<Receipt>();
+
+	public static void registerPurchaseListener(IPurchaseListener l) { if (!purchaseListeners.Contains(l)) purchaseListeners.Add(l); }
+	public static void unregisterPurchaseListener(IPurchaseListener l) { purchaseListeners.Remove(l); }
+	public static void registerGetReceiptsListener(IGetReceiptsListener l) { if (!receiptsListeners.Contains(l)) receiptsListeners.Add(l); }
+	public static void unregisterGetReceiptsListener(IGetReceiptsListener l) { receiptsListeners.Remove(l); }
+
+	public static bool isIAPInitComplete() { return true; }
+
+	public static void requestReceiptList()
+	{
+		List<Receipt> list = TestOnly_Paid ? new List<Receipt>(receipts) : new List<Receipt>();
+		foreach (IGetReceiptsListener l in receiptsListeners.ToArray()) l.OuyaGetReceiptsOnSuccess(list);
+	}
+
+	public static void requestPurchase(string productId)
+	{
+		Product p = new Product { identifier = productId };
+		if (TestOnly_Paid) receipts.Add(new Receipt { identifier = productId });
+		foreach (IPurchaseListener l in purchaseListeners.ToArray())
+			if (TestOnly_Paid) l.OuyaPurchaseOnSuccess(p);
+			else l.OuyaPurchaseOnFailure(1, "No billing service");
+	}
+}
