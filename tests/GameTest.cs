@@ -8,7 +8,7 @@ using UnityEngine;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts from a fresh engine, fresh progress and the game's statics as at start-up,
-// with the example's scenes registered.
+// the outside libraries' stand-ins as new, with the example's scenes registered.
 public abstract class GameTest : IDisposable
 {
 	static List<(FieldInfo Field, object Value)> statics;
@@ -19,7 +19,9 @@ public abstract class GameTest : IDisposable
 		if (statics == null)
 		{
 			statics = new List<(FieldInfo, object)>();
-			foreach (Type t in typeof(GlobalUpdater).Assembly.GetTypes())
+			var types = new List<Type>(typeof(GlobalUpdater).Assembly.GetTypes());
+			types.AddRange(Array.FindAll(typeof(LevelSerializer).Assembly.GetTypes(), t => t.Namespace != "UnityEngine"));
+			foreach (Type t in types)
 			{
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -27,6 +29,8 @@ public abstract class GameTest : IDisposable
 			}
 		}
 		foreach (var s in statics) s.Field.SetValue(null, s.Value);
+		InControl.InputManager.ActiveDevice = new InControl.InputDevice();
+		Steamworks.Achievements.Clear();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "herotests", Guid.NewGuid().ToString("N"));
 		EngineHost.ScreenSize(1280, 720);
 		Scenes.RegisterAll();

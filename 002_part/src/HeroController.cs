@@ -274,10 +274,12 @@ public class HeroController : MonoBehaviour
 		}
 		else if (grappling)
 		{
-			if ((lastDoubleclickWorldPos - myTransform.position).sqrMagnitude < 1)
+			// Slowing within 6 units, it lets go once there and nearly still.
+			float dist = (lastDoubleclickWorldPos - myTransform.position).magnitude;
+			if (dist < 1 && myRigidbody.velocity.sqrMagnitude < 4)
 				grappling = false;
 			else
-				MoveTo(lastDoubleclickWorldPos, 1);
+				MoveTo(lastDoubleclickWorldPos, Mathf.Clamp(dist / 6, 0.2f, 1));
 		}
 	}
 	

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The player's progress, kept in PlayerPrefs. Levels are build indices from 3; a gallery index is

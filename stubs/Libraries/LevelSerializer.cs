@@ -233,6 +233,8 @@ public static class LevelSerializer
 	// GateOpener's read the scene's poses), right before OnDeserialized.
 	static void OnLevelLoaded(int level)
 	{
+		// Another level finishing while the saved one is still to come is let pass.
+		if (pending != null && level != (int)pending["level"] && Application.isLoadingLevel) return;
 		EngineHost.LevelLoaded -= OnLevelLoaded;
 		JsonObject save = pending;
 		pending = null;
