@@ -1,6 +1,8 @@
 // Stand-in for the OUYA console SDK's in-app billing (OuyaSDK). It always answers "unpaid": no
 // receipts, and a purchase fails. Only a test may set TestOnly_Paid to have purchases succeed.
+using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class OuyaSDK
 {
@@ -42,12 +44,21 @@ public static class OuyaSDK
 		foreach (IGetReceiptsListener l in receiptsListeners.ToArray()) l.OuyaGetReceiptsOnSuccess(list);
 	}
 
+	// The answer comes a second later, as from the console's purchase dialog.
 	public static void requestPurchase(string productId)
 	{
 		Product p = new Product { identifier = productId };
-		if (TestOnly_Paid) receipts.Add(new Receipt { identifier = productId });
+		bool paid = TestOnly_Paid;
+		if (paid) receipts.Add(new Receipt { identifier = productId });
 		foreach (IPurchaseListener l in purchaseListeners.ToArray())
-			if (TestOnly_Paid) l.OuyaPurchaseOnSuccess(p);
-			else l.OuyaPurchaseOnFailure(1, "No billing service");
+			if (l is MonoBehaviour) ((MonoBehaviour)l).StartCoroutine(Answer(l, p, paid));
+			else Answer(l, p, paid).MoveNext();
+	}
+
+	static IEnumerator Answer(IPurchaseListener l, Product p, bool paid)
+	{
+		if (l is MonoBehaviour) yield return new WaitForSeconds(1f);
+		if (paid) l.OuyaPurchaseOnSuccess(p);
+		else l.OuyaPurchaseOnFailure(1, "No billing service");
 	}
 }

@@ -60,6 +60,7 @@ namespace UnityEngine
 			StartsDone = null;
 			PlayerPrefs.Forget();
 			Periphery.Reset();
+			InControl.InputManager.ActiveDevice = new InControl.InputDevice();
 		}
 
 		// Runs code that creates objects as a scene load does: Awake / OnEnable wait until it returns.

@@ -35,10 +35,11 @@ namespace UnityEngine
 				predicted[rb] = t.position;
 			}
 			SolveJoints(dt);
-			Collide();
-			// Corrections by joints and contacts change the velocity as well.
+			var events = Collide();
+			// Corrections by joints and contacts change the velocity as well (not moves made by the messages).
 			foreach (var kv in predicted)
 				if (kv.Key != null) kv.Key.velocity += (kv.Key.transform.position - kv.Value) / dt;
+			foreach (var ev in events) if (ev.go != null) Messages.Send(ev.go, ev.msg, ev.arg);
 		}
 
 		// Distance constraints between a joint's body and its connected body, at the length they had
@@ -83,7 +84,7 @@ namespace UnityEngine
 
 		// Overlaps of enabled colliders on active objects where at least one has a rigidbody (as in the
 		// engine): triggers get OnTriggerEnter / Stay / Exit, solid pairs OnCollisionEnter and a push apart.
-		static void Collide()
+		static List<(GameObject go, string msg, object arg)> Collide()
 		{
 			var cols = new List<(Collider c, Rigidbody rb, Shape s, Vector3 min, Vector3 max)>();
 			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
@@ -125,7 +126,7 @@ namespace UnityEngine
 				AddBoth(events, "OnTriggerExit", a, a.attachedRigidbody, b, b.attachedRigidbody, false);
 			}
 			pairs = now;
-			foreach (var ev in events) if (ev.go != null) Messages.Send(ev.go, ev.msg, ev.arg);
+			return events;
 		}
 
 		// The message goes to each collider's object, and to its rigidbody's object when that differs.
