@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
 			}
 		}
 		foreach (var s in statics) s.Field.SetValue(null, s.Value);
+		InControl.InputManager.ActiveDevice = new InControl.InputDevice();
 		Steamworks.Achievements.Clear();
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "herotests", Guid.NewGuid().ToString("N"));
 		EngineHost.ScreenSize(1280, 720);

@@ -37,7 +37,6 @@ public class HeroTests : GameTest
 	[Fact]
 	public void J19_PlayerHero_MovesByInputBlastsByAbilityOrCheatsFlingsAndEntersTunnel()
 	{
-		InControl.InputManager.ActiveDevice = new InControl.InputDevice();
 		Load(3);
 		Transform hero = Player.transform;
 		hero.rigidbody.mass = 10f; // the example's body of mass 1 makes HeroMovement's 1800 force overshoot

@@ -61,6 +61,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			Periphery.Reset();
 			InControl.InputManager.ActiveDevice = new InControl.InputDevice();
+			Random.seed = 0;
 		}
 
 		// Runs code that creates objects as a scene load does: Awake / OnEnable wait until it returns.
