@@ -39,7 +39,7 @@ public static class Program
 		};
 
 		string savePath = Path.Combine(data, "lastCheckpoint.sav");
-		DateTime lastSave = DateTime.MinValue;
+		DateTime lastSave = File.Exists(savePath) ? File.GetLastWriteTimeUtc(savePath) : DateTime.MinValue;
 		string lastGui = "";
 		EngineHost.LoadLevelNow(0);
 		for (int f = 0; f < frames && !EngineHost.QuitRequested; f++)
@@ -49,8 +49,11 @@ public static class Program
 			// First visit of the main menu: OK (Return) once it has shown for half a second.
 			EngineHost.SetKey(KeyCode.Return, (level == 2 && menuVisits == 1 && sceneFrame == 25) || r == 24);
 			if (level == 2 && menuVisits == 1 && sceneFrame == 25) Console.WriteLine(Stamp() + "input: OK on the main menu");
-			// In a level: the direction toward the exit.
+			// In a level: the direction toward the exit, right and back to the middle (y 0) where the
+			// followers jostled the hero off it.
+			HeroController hero = HeroController.playerHero;
 			EngineHost.SetAxis("myHorizontal", level >= Scenes.FirstLevel ? 1f : 0f);
+			EngineHost.SetAxis("myVertical", level >= Scenes.FirstLevel && hero != null ? Mathf.Clamp(-0.5f * hero.transform.position.y, -1f, 1f) : 0f);
 			// Once, after the first checkpoint: BACK opens the pause menu, UP x3 picks Rewind, OK.
 			EngineHost.SetKey(KeyCode.Escape, r == 0);
 			EngineHost.SetKey(KeyCode.UpArrow, r == 8 || r == 12 || r == 16);

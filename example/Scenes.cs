@@ -136,6 +136,7 @@ public static class Scenes
 		GameObject hero = Obj("Hero", Vector3.zero, null);
 		hero.tag = "Hero";
 		Body(hero, 0.5f);
+		hero.rigidbody.mass = 10f;
 		hero.AddComponent(typeof(HealthController));
 		hero.AddComponent(typeof(HeroMovement));
 		HeroController hc = (HeroController)hero.AddComponent(typeof(HeroController));

@@ -39,7 +39,6 @@ public class HeroTests : GameTest
 	{
 		Load(3);
 		Transform hero = Player.transform;
-		hero.rigidbody.mass = 10f; // the example's body of mass 1 makes HeroMovement's 1800 force overshoot
 		InControl.InputManager.ActiveDevice.Direction.Set(0f, 1f);
 		EngineHost.Step(50);
 		Assert.True(hero.position.y > 3f);

@@ -156,6 +156,7 @@ public class ScriptingTests : GameTest
 		Put(hero, Scenes.ExitX, 0f);
 		Assert.Equal(3, PlayerPrefs.GetInt("SavedFollowers_3", 0));
 		Assert.Equal(1, PlayerPrefs.GetInt("LevelWithoutDeath_3", 0));
+		Put(hero, Scenes.ExitX + 10f, 0f);
 		EngineHost.Step(100);
 		Assert.True(Mathf.Abs(f[0].transform.position.x - Scenes.ExitX) < 1f && Mathf.Abs(f[1].transform.position.x - Scenes.ExitX) < 1f);
 		Assert.True(Mathf.Abs(f[2].transform.position.x - Scenes.ExitX + 4f) < 5f);
