@@ -26,10 +26,7 @@ public class GuiTests : GameTest
 	static void Hover(Rect r)
 	{
 		EngineHost.SetMouse(new Vector3(r.center.x, Screen.height - r.center.y, 0f));
-		EngineHost.SetAxis("mouse x", 1f);
-		EngineHost.Step();
-		EngineHost.SetAxis("mouse x", 0f);
-		EngineHost.Step();
+		EngineHost.Step(2);
 	}
 
 	[Fact]

@@ -77,7 +77,16 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return Held(key, keys, buttons) && !Held(key, prevKeys, prevButtons); }
 		public static bool GetKeyUp(KeyCode key) { return !Held(key, keys, buttons) && Held(key, prevKeys, prevButtons); }
 
-		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
+		// Unless the host sets them, "Mouse X" / "Mouse Y" follow the mouse's movement this frame, as the
+		// engine's default input settings give (sensitivity 0.1).
+		public static float GetAxis(string name)
+		{
+			float v;
+			if (axes.TryGetValue(name, out v)) return v;
+			if (string.Equals(name, "mouse x", StringComparison.OrdinalIgnoreCase)) return (mouse.x - prevMouse.x) * 0.1f;
+			if (string.Equals(name, "mouse y", StringComparison.OrdinalIgnoreCase)) return (mouse.y - prevMouse.y) * 0.1f;
+			return 0f;
+		}
 		public static float GetAxisRaw(string name) { return GetAxis(name); }
 
 		public static bool GetMouseButton(int b) { return b >= 0 && b < 3 && buttons[b]; }
