@@ -28,10 +28,7 @@ public class Callback : MonoBehaviour
 				fc.SetGuardArea(null);
 				fc.calledBy = caster;
 			}
-		// Blast procedure activators within reach run their procedures.
-		foreach (ProcedureActivator_Blast activator in (ProcedureActivator_Blast[])FindObjectsOfType(typeof(ProcedureActivator_Blast)))
-			if ((activator.transform.position - centre).sqrMagnitude <= radius * radius)
-				activator.Execute();
+		ProcedureActivator_Blast.ExecuteWithin(centre, radius);
 		Destroy(gameObject, duration);
 	}
 }

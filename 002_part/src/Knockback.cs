@@ -31,10 +31,7 @@ public class Knockback : MonoBehaviour
 					if (away.sqrMagnitude <= radius * radius)
 						unit.rigidbody.velocity = away.normalized * force;
 				}
-		// Blast procedure activators within reach run their procedures.
-		foreach (ProcedureActivator_Blast activator in (ProcedureActivator_Blast[])FindObjectsOfType(typeof(ProcedureActivator_Blast)))
-			if ((activator.transform.position - centre).sqrMagnitude <= radius * radius)
-				activator.Execute();
+		ProcedureActivator_Blast.ExecuteWithin(centre, radius);
 		Destroy(gameObject, duration);
 	}
 }

@@ -30,10 +30,7 @@ public class Payback : MonoBehaviour
 					if (hc != null)
 						hc.ApplyDamage(damage, transform, 1.1f);
 				}
-		// Blast procedure activators within reach run their procedures.
-		foreach (ProcedureActivator_Blast activator in (ProcedureActivator_Blast[])FindObjectsOfType(typeof(ProcedureActivator_Blast)))
-			if ((activator.transform.position - centre).sqrMagnitude <= radius * radius)
-				activator.Execute();
+		ProcedureActivator_Blast.ExecuteWithin(centre, radius);
 		Destroy(gameObject, duration);
 	}
 }

@@ -18,4 +18,11 @@ public class ProcedureActivator_Blast : MonoBehaviour {
 			procedures[i].Execute(true);
 		}
 	}
+	
+	// A blast runs the activators within its reach.
+	public static void ExecuteWithin(Vector3 centre, float radius) {
+		foreach (ProcedureActivator_Blast activator in (ProcedureActivator_Blast[])FindObjectsOfType(typeof(ProcedureActivator_Blast)))
+			if ((activator.transform.position - centre).sqrMagnitude <= radius * radius)
+				activator.Execute();
+	}
 }
