@@ -6,12 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	internal static class VecMath
-	{
-		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z)); }
-		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
-	}
-
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
@@ -95,7 +89,7 @@ namespace UnityEngine
 		{
 			if (verts.Length == 0) { boundsMin = boundsMax = Vector3.zero; return; }
 			boundsMin = boundsMax = verts[0];
-			foreach (var v in verts) { boundsMin = VecMath.Min(boundsMin, v); boundsMax = VecMath.Max(boundsMax, v); }
+			foreach (var v in verts) { boundsMin = Vector3.Min(boundsMin, v); boundsMax = Vector3.Max(boundsMax, v); }
 		}
 		public void RecalculateNormals()
 		{
@@ -182,7 +176,7 @@ namespace UnityEngine
 				{
 					var m = mf.sharedMesh;
 					var p = t.TransformPoint(new Vector3((i & 1) == 0 ? m.boundsMin.x : m.boundsMax.x, (i & 2) == 0 ? m.boundsMin.y : m.boundsMax.y, (i & 4) == 0 ? m.boundsMin.z : m.boundsMax.z));
-					min = VecMath.Min(min, p); max = VecMath.Max(max, p);
+					min = Vector3.Min(min, p); max = Vector3.Max(max, p);
 				}
 				return;
 			}
@@ -211,7 +205,7 @@ namespace UnityEngine
 			foreach (var q in positions)
 			{
 				var p = useWorldSpace ? q : transform.TransformPoint(q);
-				min = VecMath.Min(min, p); max = VecMath.Max(max, p);
+				min = Vector3.Min(min, p); max = Vector3.Max(max, p);
 			}
 		}
 	}
