@@ -20,14 +20,6 @@ public class PlatformTests : GameTest
 		typeof(MySettings).GetField("alreadyInited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
-	static void Press(KeyCode k, int frames = 2)
-	{
-		EngineHost.SetKey(k, true);
-		EngineHost.Step(1);
-		EngineHost.SetKey(k, false);
-		EngineHost.Step(frames);
-	}
-
 	static void Menu()
 	{
 		Load(0, 12);
@@ -61,14 +53,14 @@ public class PlatformTests : GameTest
 			Menu();
 			MainMenu menu = Find<MainMenu>();
 			Assert.True(menu.ouya_purchase.active);
-			Press(KeyCode.JoystickButton2);
+			FlowInput.Key(KeyCode.JoystickButton2, 2);
 			Assert.Equal(1, billing.asked);
-			Press(KeyCode.JoystickButton11);
-			Press(KeyCode.JoystickButton0, 60);
+			FlowInput.Key(KeyCode.JoystickButton11, 2);
+			FlowInput.Key(KeyCode.JoystickButton0, 60);
 			Assert.Equal(2, billing.asked);
 			Assert.Equal(2, Application.loadedLevel);
-			Press(KeyCode.JoystickButton8);
-			Press(KeyCode.JoystickButton0, 60);
+			FlowInput.Key(KeyCode.JoystickButton8, 2);
+			FlowInput.Key(KeyCode.JoystickButton0, 60);
 			Assert.Equal(4, Application.loadedLevel);
 			Assert.Equal(3, billing.asked);
 			EngineHost.Step(30);
@@ -93,7 +85,7 @@ public class PlatformTests : GameTest
 			PersistenceManager.SetLastPlayedLevel_buildId(5);
 			PersistenceManager.SetLastStartedLevel_buildId(5);
 			Menu();
-			Press(KeyCode.JoystickButton2);
+			FlowInput.Key(KeyCode.JoystickButton2, 2);
 			EngineHost.Step(50);
 			Assert.True(OuyaIAP.FullGameUnlocked());
 			Assert.False(Find<MainMenu>().ouya_purchase.active);
@@ -102,8 +94,8 @@ public class PlatformTests : GameTest
 			Menu();
 			Assert.True(OuyaIAP.FullGameUnlocked());
 			Assert.Equal(1, PlayerPrefs.GetInt("ParticlesEnabled", 0));
-			Press(KeyCode.JoystickButton11);
-			Press(KeyCode.JoystickButton0, 60);
+			FlowInput.Key(KeyCode.JoystickButton11, 2);
+			FlowInput.Key(KeyCode.JoystickButton0, 60);
 			Assert.Equal(5, Application.loadedLevel);
 		}
 		finally { OuyaSDK.TestOnly_Paid = false; }
@@ -124,7 +116,7 @@ public class PlatformTests : GameTest
 		EngineHost.Step(2);
 		InControl.InputManager.ActiveDevice.Direction.Set(0f, 0f);
 		Assert.Equal(new Vector3(73.5f, 30f, 0f), target.position);
-		Press(KeyCode.LeftArrow);
+		FlowInput.Key(KeyCode.LeftArrow, 2);
 		Assert.Equal(new Vector3(42f, 24f, 0f), target.position);
 		Platform(TargetPlatform.Ouya);
 		Load(3);
