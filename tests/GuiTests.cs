@@ -70,7 +70,9 @@ public class GuiTests : GameTest
 	[Fact]
 	public void J10_Volume_SliderAndKeysAppliedSavedAndReadBack()
 	{
+		PersistenceManager.SaveVolume(25f);
 		GUIController gui = Gui();
+		Assert.Equal(0.25f, AudioListener.volume, 3);
 		FlowInput.Key(KeyCode.Escape, 60);
 		Rect r = Drawn(gui.volumeSliderBckgTexture);
 		float y = Screen.height - r.center.y;

@@ -51,6 +51,7 @@ public class LevelFlowTests : GameTest
 		Find<GUIController>().LoadNextLevel(true);
 		EngineHost.Step(3);
 		Assert.Equal(0, Application.loadedLevel);
+		Assert.Equal(0, PersistenceManager.GetLastStartedLevel_buildId());
 		Assert.Equal(3, PersistenceManager.GetNumLevelsFinished());
 	}
 

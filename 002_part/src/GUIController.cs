@@ -76,6 +76,7 @@ public class GUIController : MonoBehaviour {
 
 		// Searched only when the list is empty, so listeners added later are not included.
 		if (allAudioListenersInScene == null || allAudioListenersInScene.Length == 0) allAudioListenersInScene = FindObjectsOfType(typeof(AudioListener)) as AudioListener[];
+		UpdateVolume();
 	}
 
 	public void OnDeserialized() {
@@ -590,8 +591,8 @@ public class GUIController : MonoBehaviour {
 
 	public void LoadNextLevel(bool immediate) { //load next level or go to main menu
 		PersistenceManager.UnlockNextLevel();
-		PersistenceManager.SetLastStartedLevel_buildId(Application.loadedLevel+1);
-		// Wraps to the first level after the last one. The saved last-started id is not wrapped.
+		PersistenceManager.SetLastStartedLevel_buildId((Application.loadedLevel+1)%Application.levelCount);
+		// Wraps to the first level after the last one.
 		StartCoroutine(LoadLevel((Application.loadedLevel+1)%Application.levelCount,immediate,4));
 	}
 
