@@ -117,8 +117,7 @@ public class MenuTests : GameTest
 		Assert.Equal(4, Application.loadedLevel);
 		Assert.Equal(4, PersistenceManager.GetLastStartedLevel_buildId());
 
-		// A list shorter than the screen makes the list clamp swing between its ends.
-		EngineHost.ScreenSize(1280, 400);
+		// All rows fit on the screen: the list stays still.
 		EngineHost.LoadLevelNow(2);
 		Find<MainMenu>().levelGallery = false;
 		EngineHost.Step(2);

@@ -965,8 +965,8 @@ public class MainMenu : MonoBehaviour
 			menuTopTarget += lastTouchPos.y - touchPosNow.y;
 		}
 		// In the plain list mode the rows are 50 px apart, and the bottom limit lets the last
-		// scene reach the screen.
-		menuTopTarget = Mathf.Clamp(menuTopTarget, (float)((-(Application.levelCount + 2)) * 50 + Screen.height), 50f);
+		// scene reach the screen, and is never above the top one.
+		menuTopTarget = Mathf.Clamp(menuTopTarget, Mathf.Min((float)((-(Application.levelCount + 2)) * 50 + Screen.height), 50f), 50f);
 	}
 
 	public virtual bool HandleSwipe_Vertical_World()
