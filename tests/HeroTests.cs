@@ -324,7 +324,7 @@ public class HeroTests : GameTest
 	}
 
 	[Fact]
-	public void Health_ClampsAtMinHealthCheatSparesOnlyPlayerAndNullProcedureClearsDeathProcedure()
+	public void Health_ClampsBetweenMinAndMaxHealthCheatSparesOnlyPlayerAndNullProcedureClearsDeathProcedure()
 	{
 		Load(3);
 		HealthController ph = (HealthController)Player.GetComponent(typeof(HealthController));
@@ -337,6 +337,8 @@ public class HeroTests : GameTest
 		Assert.Equal(10f, ph.actualHealth);
 		Assert.Equal(4f, fh.actualHealth);
 		Assert.Equal(3, Application.loadedLevel);
+		fh.ApplyDamage(-20f, null, 0f);
+		Assert.Equal(fh.maxHealth, fh.actualHealth);
 
 		ScriptedProcedure p = null;
 		EngineHost.Build(() =>

@@ -38,7 +38,7 @@ public class HealthController : MonoBehaviour
 		// Immortality cheat: the player hero takes no damage.
 		if (MainMenu.LadTyCheatsEnabled && hero != null && hero.player)
 			return;
-		actualHealth = Mathf.Max(actualHealth - amount, minHealth);
+		actualHealth = Mathf.Clamp(actualHealth - amount, minHealth, maxHealth);
 		// The push is a velocity change away from the source, smaller for heavier bodies.
 		Rigidbody body = rigidbody;
 		if (push != 0 && source != null && body != null && !body.isKinematic)
