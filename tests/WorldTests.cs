@@ -261,6 +261,12 @@ public class WorldTests : GameTest
 		Assert.False(stay.audio.isPlaying);
 		Assert.True(idle.isPlaying && idle.clip == c1);
 		Assert.True(lab.isPlaying && lab.volume > 0.3f);
+		lab.rigidbody.angularVelocity = Vector3.zero;
+		EngineHost.Step(30);
+		Assert.False(lab.isPlaying);
+		lab.rigidbody.angularVelocity = new Vector3(0f, 0f, 1f);
+		EngineHost.Step(5);
+		Assert.True(lab.isPlaying);
 		Assert.Same(c3, swarm.clip);
 		anti.ApplyDamage(1f, null, 0f);
 		Move(x, 40f, 20);

@@ -23,7 +23,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
+		float vol = 1f;
+		public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } } // kept within 0..1, as the engine does
 		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
