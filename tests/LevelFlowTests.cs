@@ -112,6 +112,14 @@ public class LevelFlowTests : GameTest
 		bool loaded = false, inAwake = false, inStart = false;
 		EngineHost.LevelLoaded += l => { loaded = true; inAwake = LevelSerializer.IsDeserializing; };
 		EngineHost.StartsDone += () => { if (loaded) inStart = LevelSerializer.IsDeserializing; loaded = false; };
+		// The gate's procedure also plays a new AMBIENT; the ambient controller fades through a FadeSound placed disabled.
+		EngineHost.RegisterScene(3, "Level1", () =>
+		{
+			Scenes.Level(3);
+			ScriptedProcedure gate = (ScriptedProcedure)GameObject.Find("Procedure_OpenGate").GetComponent(typeof(ScriptedProcedure));
+			gate.events = new[] { gate.events[0], ScriptingTests.Snd("AMBIENT", 1f, Scenes.Clip("NewAmbient", 60f)) };
+			((Behaviour)GameObject.Find("Ambient").AddComponent(typeof(FadeSound))).enabled = false;
+		});
 		FlowInput.Boot();
 		Enter(3);
 		Transform door = GameObject.Find("DoorUp").transform;
@@ -143,11 +151,11 @@ public class LevelFlowTests : GameTest
 		Assert.Null(GameObject.Find("Procedure_Checkpoint"));
 		Assert.NotNull(GameObject.Find("Procedure_Exit"));
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(HeroHeadCell)).Length);
-		AudioSource ambient = (AudioSource)GameObject.Find("Ambient").GetComponent(typeof(AudioSource));
-		Assert.True(ambient.isPlaying && ambient.clip.name == "Ambient_3");
 		Assert.Contains(EngineHost.GuiDraws, d => d.Texture == Find<GUIController>().loadingIco);
 
 		EngineHost.Step(25);
+		AudioSource ambient = (AudioSource)GameObject.Find("Ambient").GetComponent(typeof(AudioSource));
+		Assert.True(ambient.isPlaying && ambient.loop && ambient.volume == 1f && ambient.clip.name == "NewAmbient");
 		Hero.position = new Vector3(26f, 0f, 0f);
 		((HealthController)Hero.GetComponent(typeof(HealthController))).ApplyDamage(100f, null, 0f);
 		EngineHost.Step(3);

@@ -164,7 +164,7 @@ public class ScriptingTests : GameTest
 		Assert.Equal(4, Application.loadedLevel);
 	}
 
-	static C_ScriptedEvent Snd(string label, float loop, AudioClip clip)
+	internal static C_ScriptedEvent Snd(string label, float loop, AudioClip clip)
 	{
 		C_ScriptedEvent e = Ev(ScriptingEventType.playSound, loop);
 		e.eventLabel = label;

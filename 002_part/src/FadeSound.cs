@@ -35,8 +35,10 @@ public class @FadeSound : MonoBehaviour
 			audio.volume = startVolume * (1 - t);
 			return;
 		}
-		audio.volume = 0;
+		// Stopped at the volume it had, and off again until the next FadeOut.
 		audio.Stop();
+		audio.volume = startVolume;
 		fading = false;
+		enabled = false;
 	}
 }

@@ -285,6 +285,8 @@ public static class LevelSerializer
 			Walk(new[] { made }, null, tree);
 			foreach ((GameObject g, string p) in tree) byPath[path + p.Substring(tree[0].Item2.Length)] = g;
 		}
+		// Assets that saved references name are gathered first, as a removed object may hold the only one.
+		CollectAssets();
 		// Scene objects the save lacks are removed.
 		foreach (KeyValuePair<string, GameObject> e in byPath.ToArray())
 			if (!savedPaths.Contains(e.Key) && Object.Alive(e.Value)) Object.DestroyImmediate(e.Value);
