@@ -378,7 +378,6 @@ public static class LevelSerializer
 		}
 		string name = (string)n["asset"];
 		if (cur is Object c && Object.Alive(c) && c.name == name && c.GetType().FullName == type) return cur;
-		if (assets == null) CollectAssets();
 		if (assets.TryGetValue(type + "|" + name, out Object found) && t.IsInstanceOfType(found)) return found;
 		throw new Skip();
 	}
