@@ -591,9 +591,10 @@ public class GUIController : MonoBehaviour {
 
 	public void LoadNextLevel(bool immediate) { //load next level or go to main menu
 		PersistenceManager.UnlockNextLevel();
-		PersistenceManager.SetLastStartedLevel_buildId((Application.loadedLevel+1)%Application.levelCount);
 		// Wraps to the first level after the last one.
-		StartCoroutine(LoadLevel((Application.loadedLevel+1)%Application.levelCount,immediate,4));
+		int next = (Application.loadedLevel+1)%Application.levelCount;
+		PersistenceManager.SetLastStartedLevel_buildId(next);
+		StartCoroutine(LoadLevel(next,immediate,4));
 	}
 
 	public IEnumerator LoadLevel(int lvlId, bool immediate, float fadeTime) {
