@@ -286,11 +286,29 @@ public class HeroTests : GameTest
 		d.enabled = true;
 		EngineHost.Step();
 		Assert.Equal(3, cells());
+		foreach (HeroHeadCell c in UnityEngine.Object.FindObjectsOfType(typeof(HeroHeadCell))) if (c.name == "Cell(Clone)") UnityEngine.Object.DestroyImmediate(c.gameObject);
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("CellRemoved(Clone)"));
+		d.RemoveLastCell();
+		Assert.Null(GameObject.Find("CellRemoved(Clone)"));
 		UnityEngine.Object.Destroy(d.gameObject);
 		HeroHeadCell stray = (HeroHeadCell)((GameObject)UnityEngine.Object.Instantiate(d.cellPrefab)).GetComponent(typeof(HeroHeadCell));
 		EngineHost.Step(60);
 		Assert.Equal(0, cells());
 		Assert.True(stray == null);
+		Assert.Null(GameObject.Find("Cell(Clone)"));
+		DynamicHeroCells over = null;
+		EngineHost.Build(() =>
+		{
+			over = (DynamicHeroCells)Unit("H2", new Vector3(0f, -30f, 0f), "Untagged", typeof(HealthController)).AddComponent(typeof(DynamicHeroCells));
+			over.cellPrefab = Scenes.CellPrefab("Cell");
+			over.cells = new Vector3[] { new Vector3(0.2f, 0.5f, 1f) };
+			over.numCellsNow = 3;
+		});
+		EngineHost.Step();
+		over.RemoveLastCell();
+		EngineHost.Step();
+		Assert.Equal(0, cells());
+		Assert.Empty(EngineHost.Errors);
 
 		HealthController health = (HealthController)Player.GetComponent(typeof(HealthController));
 		HealthController anti = null;
@@ -309,6 +327,8 @@ public class HeroTests : GameTest
 		Assert.Equal(0.5f, Player.allCells[2].renderer.material.color.a, 2);
 		Transform black = GameObject.Find("HeroCells_specialBlack").transform;
 		Assert.Equal(3, black.childCount);
+		System.Reflection.FieldInfo repel = typeof(HeroHeadCell).GetField("repelNeighbours", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		for (int i = 0; i < 3; i++) Assert.Same(black.GetChild((i + 1) % 3), ((Transform[])repel.GetValue(black.GetChild(i).GetComponent(typeof(HeroHeadCell))))[0]);
 		Assert.True(black.GetChild(0).localScale.x > 0.05f && black.GetChild(2).localScale.x < 0.01f);
 		Assert.True(((HeroHeadCell)Player.allCells[0].GetComponent(typeof(HeroHeadCell))).scale <= 0f && Player.allCells[2].localScale.x > 0.05f);
 

@@ -35,6 +35,7 @@ public class DynamicHeroCells : MonoBehaviour {
 		allCells = new Transform[cells.Length];
 		// numCellsNow is clamped to the layout size, so a saved count above cells.Length still
 		// builds no more than cells.Length cells.
+		numCellsNow = Mathf.Min(numCellsNow, cells.Length);
 		for (var r = 0; r < Mathf.Min(numCellsNow, cells.Length);r++) {
 			// Each cell's z offset in the layout sets its depth: z 25 places it at -0.55 - 0.5 =
 			// -1.05 in front of the hero.
@@ -90,7 +91,7 @@ public class DynamicHeroCells : MonoBehaviour {
 		
 		--numCellsNow;
 		
-		if (cellRemovedEffect != null)
+		if (cellRemovedEffect != null && allCells != null && allCells[numCellsNow] != null)
 			Instantiate(cellRemovedEffect,allCells[numCellsNow].position, allCells[numCellsNow].rotation);
 		
 		if (allCells != null) {

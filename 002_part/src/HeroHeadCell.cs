@@ -169,7 +169,7 @@ public class HeroHeadCell : MonoBehaviour {
 		corStarted = true;
 		yield return new WaitForSeconds(1);
 		// Checked again after the wait so a hero assigned in the meantime keeps the cell alive.
-		if(heroTransform == null) Destroy(this);
+		if(heroTransform == null) Destroy(gameObject);
 	}
 
 }

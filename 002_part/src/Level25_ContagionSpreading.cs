@@ -72,11 +72,14 @@ public class Level25_ContagionSpreading : MonoBehaviour {
 			blackCells[r].scaleRange *= myTransform.localScale.x;
 			
 			blackCells[r].SetHero(myTransform);
-			// The black cells form their own repel ring, independent of the white ones.
-			blackCells[r].SetRepelNeighbours(allTransforms[(r+1)%allTransforms.Length]);
 			
 			//and finally disable it
 			blackCells[r].l25_enabled = false;
 		}
+		
+		// The black cells form their own repel ring, independent of the white ones, linked once
+		// every cell exists.
+		for (var r = 0; r < allTransforms.Length; r++)
+			blackCells[r].SetRepelNeighbours(allTransforms[(r+1)%allTransforms.Length]);
 	}
 }
