@@ -165,6 +165,8 @@ public class WorldTests : GameTest
 			zone = Zone(30f, typeof(SnakeFollowingEnabler));
 			((SnakeFollowingEnabler)zone.GetComponent(typeof(SnakeFollowingEnabler))).snakes = new GameObject[] { s[0].transform.parent.gameObject };
 		});
+		Zone(200f, typeof(Trigger_AwakenSnake));
+		Assert.Empty(EngineHost.Errors);
 		EngineHost.Step(50);
 		Assert.Equal(new Vector3(0f, 41f, 0f), s[1].position);
 		for (int i = 1; i < 4; i++) Assert.True(h[i].position.y < h[i - 1].position.y && (h[i].position - h[i - 1].position).magnitude < 0.6f);
@@ -267,6 +269,18 @@ public class WorldTests : GameTest
 		lab.rigidbody.angularVelocity = new Vector3(0f, 0f, 1f);
 		EngineHost.Step(5);
 		Assert.True(lab.isPlaying);
+		lab.rigidbody.angularVelocity = Vector3.zero;
+		EngineHost.Step(30);
+		Time.timeScale = 0.5f; // frames of 0.01 s, as at 100 fps
+		lab.rigidbody.angularVelocity = new Vector3(0f, 0f, 1f);
+		EngineHost.Step(10);
+		Time.timeScale = 1f;
+		Assert.True(lab.isPlaying);
+		idle.gameObject.active = false;
+		idle.gameObject.active = true;
+		idle.Stop();
+		EngineHost.Step(15);
+		Assert.True(idle.isPlaying);
 		Assert.Same(c3, swarm.clip);
 		anti.ApplyDamage(1f, null, 0f);
 		Move(x, 40f, 20);

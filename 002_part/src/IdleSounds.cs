@@ -25,13 +25,18 @@ public class IdleSounds : MonoBehaviour {
         StartCoroutine(PlayIdleSounds());
     }
 
+    // Deactivating the object stops the loop without letting it clear running, so it is stopped
+    // and cleared here and OnEnable starts it again.
+    public virtual void OnDisable () {
+        StopAllCoroutines();
+        running = false;
+    }
+
 
     public virtual IEnumerator PlayIdleSounds () {
         // OnEnable starts a coroutine every time; this flag keeps only one loop running.
         if(running == true) yield break;
         running = true;
-        // Disabling stops coroutines, so running can stay true; re-enabling then hits the flag and
-        // plays nothing.
         while(enabled) {
             yield return new WaitForSeconds(Random.Range(idleSoundDelay.x,idleSoundDelay.y));
             var snd = idleSounds[Random.Range(0,idleSounds.Length)];

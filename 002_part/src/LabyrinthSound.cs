@@ -34,8 +34,9 @@ public class LabyrinthSound : MonoBehaviour {
 		else if (myAudio.volume < targetVolume)
 			myAudio.volume += 1.5f * Time.deltaTime;
 		
-		// Below 0.025 the source stops and volume is pushed lower, so a quiet maze stays silent.
-		if (myAudio.volume < 0.025f) {
+		// Below 0.025, with the target there too, the source stops and volume is pushed lower, so a
+		// quiet maze stays silent while a rising volume still passes through.
+		if (myAudio.volume < 0.025f && targetVolume < 0.025f) {
 			myAudio.Stop();
 			
 			myAudio.volume -= 0.05f;

@@ -11,7 +11,7 @@ public class Trigger_AwakenSnake : MonoBehaviour
 	/// The snake stays disabled until something enters this trigger.
 	/// </summary>
 	public virtual void Awake (){
-		snake.enabled = false;	
+		if(snake != null) snake.enabled = false;	
 	}
 	
 	public virtual void OnTriggerEnter (Collider col){
