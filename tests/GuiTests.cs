@@ -112,6 +112,17 @@ public class GuiTests : GameTest
 		Find<GUIController>().ReloadLevel(true);
 		EngineHost.Step(3);
 		Assert.Equal(v, GUIController.volume);
+		gui = Find<GUIController>();
+		gui.pauseGameWhileMenuOpened = false;
+		EngineHost.Step(50);
+		FlowInput.Key(KeyCode.Escape, 60);
+		r = Drawn(gui.volumeSliderBckgTexture);
+		EngineHost.SetMouse(new Vector3(r.center.x, Screen.height - r.center.y, 0f));
+		EngineHost.SetMouseButton(0, true);
+		EngineHost.Step();
+		EngineHost.SetMouseButton(0, false);
+		EngineHost.Step();
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

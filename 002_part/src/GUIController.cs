@@ -488,12 +488,12 @@ public class GUIController : MonoBehaviour {
 			} else {
 				if (settingVolume) {
 					settingVolume = false;
-					// PlayClipAtPoint is called with time briefly running, then time is frozen
-					// again; this assumes the menu pauses the game, and leaves timeScale at 0
-					// afterwards.
+					// PlayClipAtPoint is called with time briefly running, then timeScale goes
+					// back to what it was: 0 in a pausing menu, 1 otherwise.
+					float oldTimeScale = Time.timeScale;
 					Time.timeScale = 1;
 					AudioSource.PlayClipAtPoint(volumeChangedSound,Vector3.zero,1);
-					Time.timeScale = 0;
+					Time.timeScale = oldTimeScale;
 					if (mousePos.x > volumeSliderBckgRect.xMax
 						|| mousePos.y < volumeSliderBckgRect.yMin
 						|| mousePos.y > volumeSliderBckgRect.yMax) selectedPauseMenuButton = PauseMenuButton.Outside;
