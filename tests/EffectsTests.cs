@@ -81,6 +81,7 @@ public class EffectsTests : GameTest
 	public void J30_HierarchyDeactivator_OffWhenUnseenOnWhenSeen()
 	{
 		GameObject cam = null, a = null, b = null, c = null;
+		DelayedDestroy off = null;
 		EngineHost.Build(() =>
 		{
 			cam = Scenes.MainCamera(new Vector3(0f, 0f, -10f), 5f);
@@ -94,6 +95,8 @@ public class EffectsTests : GameTest
 			b = Scenes.Obj("B", new Vector3(20f, 2f, 0f), root.transform);
 			c = Scenes.Box("C", new Vector3(21f, 0f, 0f), Vector3.one, root.transform);
 			Add<Rigidbody>(c).isKinematic = true;
+			off = Add<DelayedDestroy>(c);
+			off.enabled = false;
 		});
 		DelayedDestroy mb = (DelayedDestroy)a.GetComponent(typeof(DelayedDestroy));
 		EngineHost.Step(40);
@@ -109,5 +112,6 @@ public class EffectsTests : GameTest
 		Assert.True(mb.enabled && b.activeSelf && a.collider.enabled);
 		Assert.False(a.rigidbody.isKinematic);
 		Assert.True(c.rigidbody.isKinematic);
+		Assert.False(off.enabled);
 	}
 }

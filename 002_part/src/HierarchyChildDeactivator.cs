@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class HierarchyChildDeactivator : MonoBehaviour {
@@ -12,6 +13,9 @@ public class HierarchyChildDeactivator : MonoBehaviour {
 	public GameObject gObject;
 	
 	private bool rbIsKinematic;
+	
+	// Scripts that were already off when the components were deactivated stay off on activation.
+	private List<MonoBehaviour> offBeforeDeactivation = new List<MonoBehaviour>();
     
     public virtual void Start () {
         if(rigidbody != null) rbIsKinematic = rigidbody.isKinematic;
@@ -41,7 +45,7 @@ public class HierarchyChildDeactivator : MonoBehaviour {
 
     public virtual void ActivateComponents () {
         if(gObject == null) gObject = gameObject;
-        foreach(MonoBehaviour mb in gObject.GetComponents<MonoBehaviour>()) mb.enabled = true;
+        foreach(MonoBehaviour mb in gObject.GetComponents<MonoBehaviour>()) if(!offBeforeDeactivation.Contains(mb)) mb.enabled = true;
         // Restores the kinematic state read in Start instead of forcing it false.
         if(rigidbody != null) rigidbody.isKinematic = rbIsKinematic;
         if(collider != null) collider.enabled = true;
@@ -49,7 +53,11 @@ public class HierarchyChildDeactivator : MonoBehaviour {
 
     public virtual void DeactivateComponents () {
         if(gObject == null) gObject = gameObject;
-        foreach(MonoBehaviour mb in gObject.GetComponents<MonoBehaviour>()) mb.enabled = false;
+        offBeforeDeactivation.Clear();
+        foreach(MonoBehaviour mb in gObject.GetComponents<MonoBehaviour>()) {
+            if(!mb.enabled) offBeforeDeactivation.Add(mb);
+            mb.enabled = false;
+        }
         if(rigidbody != null) rigidbody.isKinematic = true;
         if(collider != null) collider.enabled = false;
         // Disabling all MonoBehaviours includes this one, so it is switched back on to keep
