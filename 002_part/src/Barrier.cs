@@ -165,7 +165,7 @@ public class @Barrier : MonoBehaviour
 		
 		broke = true;
 		
-		for( i=0; i < GetComponentsInChildren( typeof(Rigidbody) ).Length; i++ ) (GetComponentsInChildren( typeof(Rigidbody) )[i] as Rigidbody).mass = 1;
+		for( i=0; i < GetComponentsInChildren( typeof(Rigidbody) ).Length; i++ ) (GetComponentsInChildren( typeof(Rigidbody) )[i] as Rigidbody).mass = brokenMass;
 	}
 	
 	/// <summary>

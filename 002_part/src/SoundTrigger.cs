@@ -139,14 +139,14 @@ public class SoundTrigger : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// playerIn is set on every stay frame and only cleared on exit, so it reflects presence only
-	/// for onStay and battle triggers.
+	/// playerIn is set on every stay frame while there are sounds, and only cleared on exit, so it
+	/// reflects presence only for onStay and battle triggers.
 	/// </summary>
 	public virtual void OnTriggerStay (Collider other) {
-		playerIn = true;
-		
 		if (sounds.Length == 0)
 			return;
+		
+		playerIn = true;
 		
 		switch (triggerType) {
 		case SoundTriggerType.onFirstEnter:

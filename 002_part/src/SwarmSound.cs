@@ -42,6 +42,8 @@ public class SwarmSound : MonoBehaviour
 	}
 	
 	public virtual void Update (){
+		// Start removes this component when no rigidbody was found; Update still runs that frame.
+		if(controlRigidbody == null) return;
 		// Volume glides at 0.5 per second toward speed over maxVolumeSpeed, never aiming below
 		// 0.2.
 		float ourVolume = Mathf.Max(0.2f, controlRigidbody.velocity.magnitude/maxVolumeSpeed);
