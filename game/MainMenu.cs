@@ -1052,14 +1052,14 @@ public class MainMenu : MonoBehaviour
 
 	public virtual void Clicked_About(Vector2 pos)
 	{
-		int num = 0;
+		int digit = 0;
 		// Maps the position to a keypad digit in 3x3 screen thirds. Screen Y grows upward, so the
 		// lowest third gives 1-3 and the top third gives 7-9. Example: on a 900x600 screen, (100,
 		// 500) lands in the top-left cell and gives 7.
-		num = ((!(pos.y < (float)(Screen.height / 3))) ? ((!(pos.y < (float)(Screen.height * 2 / 3))) ? ((!(pos.x < (float)(Screen.width / 3))) ? ((!(pos.x < (float)(Screen.width * 2 / 3))) ? 3 : 2) : 1) : ((!(pos.x < (float)(Screen.width / 3))) ? ((!(pos.x < (float)(Screen.width * 2 / 3))) ? 6 : 5) : 4)) : ((!(pos.x < (float)(Screen.width / 3))) ? ((!(pos.x < (float)(Screen.width * 2 / 3))) ? 9 : 8) : 7));
+		digit = ((!(pos.y < (float)(Screen.height / 3))) ? ((!(pos.y < (float)(Screen.height * 2 / 3))) ? ((!(pos.x < (float)(Screen.width / 3))) ? ((!(pos.x < (float)(Screen.width * 2 / 3))) ? 3 : 2) : 1) : ((!(pos.x < (float)(Screen.width / 3))) ? ((!(pos.x < (float)(Screen.width * 2 / 3))) ? 6 : 5) : 4)) : ((!(pos.x < (float)(Screen.width / 3))) ? ((!(pos.x < (float)(Screen.width * 2 / 3))) ? 9 : 8) : 7));
 		// Digits are appended forever, so the code string keeps growing until the about screen is
 		// entered again; a code matches only as the exact whole string, never as a suffix.
-		cheat = RuntimeServices.op_Addition(cheat, num);
+		cheat = RuntimeServices.op_Addition(cheat, digit);
 		if (cheat == "24328")
 		{
 			PersistenceManager.UnlockNextLevel(Application.levelCount - 1);
