@@ -1160,10 +1160,10 @@ public class MainMenu : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = hitInfo.collider.gameObject;
+		GameObject hitObject = hitInfo.collider.gameObject;
 		for (int i = 0; i < previews.Length; i++)
 		{
-			if (!(gameObject == previews[i]))
+			if (!(hitObject == previews[i]))
 			{
 				continue;
 			}
@@ -1192,25 +1192,25 @@ public class MainMenu : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = hitInfo.collider.gameObject;
-		if (gameObject == playButton)
+		GameObject hitObject = hitInfo.collider.gameObject;
+		if (hitObject == playButton)
 		{
 			PlayButtonPressed();
 		}
-		else if (gameObject == levelsButton)
+		else if (hitObject == levelsButton)
 		{
 			SetActualScreen(MenuScreen.levels);
 			menuTopTarget = (float)(-PersistenceManager.GetLastPlayedLevel()) * previewsSpacing;
 		}
-		else if (gameObject == aboutButton)
+		else if (hitObject == aboutButton)
 		{
 			SetActualScreen(MenuScreen.about);
 		}
-		else if (gameObject == rateButton)
+		else if (hitObject == rateButton)
 		{
 			Application.OpenURL("market://details?id=com.example.game");
 		}
-		else if (gameObject == facebookButton)
+		else if (hitObject == facebookButton)
 		{
 			if (MySettings.targetPlatform == TargetPlatform.Windows)
 			{
@@ -1221,7 +1221,7 @@ public class MainMenu : MonoBehaviour
 				Application.OpenURL("http://social.example/game-page");
 			}
 		}
-		else if (gameObject == twitterButton)
+		else if (hitObject == twitterButton)
 		{
 			if (MySettings.targetPlatform == TargetPlatform.Windows)
 			{
@@ -1232,7 +1232,7 @@ public class MainMenu : MonoBehaviour
 				Application.OpenURL("http://social.example/studio");
 			}
 		}
-		else if (gameObject == pc_exit)
+		else if (hitObject == pc_exit)
 		{
 			exitDialogVisible = true;
 		}
