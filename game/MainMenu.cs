@@ -244,7 +244,7 @@ public class MainMenu : MonoBehaviour
 		onePixTransparentTexture = new Texture2D(1, 1);
 		onePixTransparentTexture.SetPixel(0, 0, new Color(0f, 0f, 0f, 0f));
 		onePixTransparentTexture.Apply();
-		sceneNames = ((ReadSceneNames)(object)GetComponent(typeof(ReadSceneNames))).scenes;
+		sceneNames = ((ReadSceneNames)GetComponent(typeof(ReadSceneNames))).scenes;
 	}
 
 	public virtual void RefreshControlsOnScreen()
