@@ -11,7 +11,7 @@ public class Splash : MonoBehaviour
 	
 	public virtual void Awake (){
 		// Keeps the screen awake while the game runs.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		onePixBlackTexture = new Texture2D(1, 1); 
 		onePixBlackTexture.SetPixel(0, 0, Color.black); 
