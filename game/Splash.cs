@@ -20,9 +20,9 @@ public class Splash : MonoBehaviour
 		// WhatToLoad and FPSLimitter are created only once, so a second splash does not add
 		// duplicates.
 		if(GameObject.FindObjectOfType(typeof(WhatToLoad)) == null){
-			GameObject gObj = new GameObject("Zzzzz_WhatToLoad");
-			gObj.AddComponent(typeof(WhatToLoad));
-			gObj.AddComponent(typeof(FPSLimitter));
+			GameObject persistentObject = new GameObject("Zzzzz_WhatToLoad");
+			persistentObject.AddComponent(typeof(WhatToLoad));
+			persistentObject.AddComponent(typeof(FPSLimitter));
 		}
 		
 		StartCoroutine(NextScene());
