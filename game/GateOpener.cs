@@ -83,17 +83,17 @@ public class GateOpener : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		defaultSimpleTransforms = new C_SimpleTransform[((Array)doors).Length];
-		targetSimpleTransforms = new C_SimpleTransform[((Array)doors).Length];
+		defaultSimpleTransforms = new C_SimpleTransform[doors.Length];
+		targetSimpleTransforms = new C_SimpleTransform[doors.Length];
 		int i = 0;
 		C_SimpleTransform offset = default(C_SimpleTransform);
 		if (closedByDefault)
 		{
-			for (i = 0; i < ((Array)doors).Length; i++)
+			for (i = 0; i < doors.Length; i++)
 			{
 				// Doors beyond the end of doorsTransformChange reuse its last entry; with 3 doors
 				// and 1 entry all three share entry 0. An empty array throws here.
-				offset = doorsTransformChange[Mathf.Clamp(i, 0, ((Array)doorsTransformChange).Length - 1)].targetTransform;
+				offset = doorsTransformChange[Mathf.Clamp(i, 0, doorsTransformChange.Length - 1)].targetTransform;
 				defaultSimpleTransforms[i] = new C_SimpleTransform();
 				defaultSimpleTransforms[i].position = doors[i].localPosition;
 				defaultSimpleTransforms[i].rotation = doors[i].localEulerAngles;
@@ -103,7 +103,7 @@ public class GateOpener : MonoBehaviour
 				{
 					// The offset is taken in the door's own axes, then turned back into parent
 					// space so it can be assigned to localPosition.
-					targetSimpleTransforms[i].position = (Vector3)(doors[i].parent.InverseTransformPoint((Vector3)(doors[i].position + doors[i].TransformDirection(offset.position))));
+					targetSimpleTransforms[i].position = doors[i].parent.InverseTransformPoint(doors[i].position + doors[i].TransformDirection(offset.position));
 				}
 				else
 				{
@@ -112,25 +112,25 @@ public class GateOpener : MonoBehaviour
 				targetSimpleTransforms[i].rotation = doors[i].localEulerAngles + offset.rotation;
 				// Scale multiplies per axis: a local scale of (2,1,1) with the default offset
 				// gives (1,1,1).
-				targetSimpleTransforms[i].scale = new Vector3((float)doors[i].localScale.x * offset.scale.x, (float)doors[i].localScale.y * offset.scale.y, (float)doors[i].localScale.z * offset.scale.z);
+				targetSimpleTransforms[i].scale = new Vector3(doors[i].localScale.x * offset.scale.x, doors[i].localScale.y * offset.scale.y, doors[i].localScale.z * offset.scale.z);
 			}
 		}
 		else
 		{
-			for (i = 0; i < ((Array)doors).Length; i++)
+			for (i = 0; i < doors.Length; i++)
 			{
-				offset = doorsTransformChange[Mathf.Clamp(i, 0, ((Array)doorsTransformChange).Length - 1)].targetTransform;
+				offset = doorsTransformChange[Mathf.Clamp(i, 0, doorsTransformChange.Length - 1)].targetTransform;
 				defaultSimpleTransforms[i] = new C_SimpleTransform();
 				if (doors[i].parent != null)
 				{
-					defaultSimpleTransforms[i].position = (Vector3)(doors[i].parent.InverseTransformPoint((Vector3)(doors[i].position + doors[i].TransformDirection(offset.position))));
+					defaultSimpleTransforms[i].position = doors[i].parent.InverseTransformPoint(doors[i].position + doors[i].TransformDirection(offset.position));
 				}
 				else
 				{
 					defaultSimpleTransforms[i].position = doors[i].position + doors[i].TransformDirection(offset.position);
 				}
 				defaultSimpleTransforms[i].rotation = doors[i].localEulerAngles + offset.rotation;
-				defaultSimpleTransforms[i].scale = new Vector3((float)doors[i].localScale.x * offset.scale.x, (float)doors[i].localScale.y * offset.scale.y, (float)doors[i].localScale.z * offset.scale.z);
+				defaultSimpleTransforms[i].scale = new Vector3(doors[i].localScale.x * offset.scale.x, doors[i].localScale.y * offset.scale.y, doors[i].localScale.z * offset.scale.z);
 				targetSimpleTransforms[i] = new C_SimpleTransform();
 				targetSimpleTransforms[i].position = doors[i].localPosition;
 				targetSimpleTransforms[i].rotation = doors[i].localEulerAngles;
@@ -149,7 +149,7 @@ public class GateOpener : MonoBehaviour
 		// open pose on start.
 		if (!actuallyClosed)
 		{
-			for (i = 0; i < ((Array)doors).Length; i++)
+			for (i = 0; i < doors.Length; i++)
 			{
 				t = defaultSimpleTransforms[i];
 				doors[i].localPosition = t.position;
@@ -167,13 +167,13 @@ public class GateOpener : MonoBehaviour
 	{
 		if (gameObject.name == "asdf")
 		{
-			Debug.Log((object)RuntimeServices.op_Addition("asdf - ", (object)actuallyClosed));
+			Debug.Log(RuntimeServices.op_Addition("asdf - ", actuallyClosed));
 		}
 		int i = 0;
 		C_SimpleTransform t = null;
 		if (actuallyClosed != closedByDefault)
 		{
-			for (i = 0; i < ((Array)doors).Length; i++)
+			for (i = 0; i < doors.Length; i++)
 			{
 				t = targetSimpleTransforms[i];
 				doors[i].localPosition = t.position;
@@ -211,27 +211,27 @@ public class GateOpener : MonoBehaviour
 		C_TransformChangeOverTime change = null;
 		if (closedByDefault != closed)
 		{
-			for (i = 0; i < ((Array)doors).Length; i++)
+			for (i = 0; i < doors.Length; i++)
 			{
 				if (doors[i] == null)
 				{
 					continue;
 				}
 				changer = (TransformChangeOverTime)doors[i].gameObject.GetComponent(typeof(TransformChangeOverTime));
-				change = doorsTransformChange[Mathf.Clamp(i, 0, ((Array)doorsTransformChange).Length - 1)];
+				change = doorsTransformChange[Mathf.Clamp(i, 0, doorsTransformChange.Length - 1)];
 				changer.SetProperties(change.transformDuration, change.easing, defaultSimpleTransforms[i], targetSimpleTransforms[i]);
 			}
 		}
 		else
 		{
-			for (i = 0; i < ((Array)doors).Length; i++)
+			for (i = 0; i < doors.Length; i++)
 			{
 				if (doors[i] == null)
 				{
 					continue;
 				}
 				changer = (TransformChangeOverTime)doors[i].gameObject.GetComponent(typeof(TransformChangeOverTime));
-				change = doorsTransformChange[Mathf.Clamp(i, 0, ((Array)doorsTransformChange).Length - 1)];
+				change = doorsTransformChange[Mathf.Clamp(i, 0, doorsTransformChange.Length - 1)];
 				// A positive secondaryDuration gives the return to the default pose its own
 				// length; zero or below falls back to transformDuration.
 				if (change.secondaryDuration > 0)
@@ -249,14 +249,14 @@ public class GateOpener : MonoBehaviour
 	public virtual void OnDrawGizmosSelected()
 	{
 		Gizmos.color = new Color(1, 1, 1, 0.6f);
-		for (int i = 0; i < ((Array)doors).Length; i++)
+		for (int i = 0; i < doors.Length; i++)
 		{
-			C_SimpleTransform t = doorsTransformChange[Mathf.Clamp(i, 0, ((Array)doorsTransformChange).Length - 1)].targetTransform;
+			C_SimpleTransform t = doorsTransformChange[Mathf.Clamp(i, 0, doorsTransformChange.Length - 1)].targetTransform;
 			// The line ends where the gate's offset places the door, drawn in the door's local
 			// axes.
-			Gizmos.DrawLine(doors[i].position, (Vector3)(doors[i].position + doors[i].right * t.position.x + doors[i].up * t.position.y + doors[i].forward * t.position.z));
+			Gizmos.DrawLine(doors[i].position, doors[i].position + doors[i].right * t.position.x + doors[i].up * t.position.y + doors[i].forward * t.position.z);
 			Gizmos.DrawWireSphere(doors[i].position, 0.15f);
-			Gizmos.DrawWireSphere((Vector3)(doors[i].position + doors[i].right * t.position.x + doors[i].up * t.position.y + doors[i].forward * t.position.z), 0.4f);
+			Gizmos.DrawWireSphere(doors[i].position + doors[i].right * t.position.x + doors[i].up * t.position.y + doors[i].forward * t.position.z, 0.4f);
 		}
 	}
 
