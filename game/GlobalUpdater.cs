@@ -426,7 +426,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(noEvilNearbyProcedures);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is ScriptedProcedure))
 			{
 				item = RuntimeServices.Coerce(item, typeof(ScriptedProcedure));
@@ -458,7 +458,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(list);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Transform))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
@@ -487,7 +487,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(noEvilNearbyProcedures);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is ScriptedProcedure))
 			{
 				item = RuntimeServices.Coerce(item, typeof(ScriptedProcedure));
@@ -513,7 +513,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(list);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Transform))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
@@ -538,7 +538,7 @@ public class GlobalUpdater : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(noEvilNearbyProcedures);
 			while (enumerator.MoveNext())
 			{
-				object item = (object)enumerator.Current;
+				object item = enumerator.Current;
 				if (!(item is ScriptedProcedure))
 				{
 					item = RuntimeServices.Coerce(item, typeof(ScriptedProcedure));
@@ -564,7 +564,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(allCocons);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Transform))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
@@ -593,7 +593,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(allEggs);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Transform))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
@@ -622,7 +622,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(allFoods);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Transform))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
@@ -651,7 +651,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(allWebs);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Transform))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
@@ -680,7 +680,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(allFocuspoints);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Focuspoint))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Focuspoint));
@@ -704,7 +704,7 @@ public class GlobalUpdater : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(allLinearFocuspoints);
 		while (enumerator.MoveNext())
 		{
-			object item = (object)enumerator.Current;
+			object item = enumerator.Current;
 			if (!(item is Focuspoint_Linear))
 			{
 				item = RuntimeServices.Coerce(item, typeof(Focuspoint_Linear));
