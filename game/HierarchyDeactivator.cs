@@ -97,11 +97,11 @@ public class HierarchyDeactivator : MonoBehaviour {
 	}
 
 	public virtual void DeactivateHierarchy () {
-		foreach(Transform go in GetComponentsInChildren<Transform>()) {
+		foreach(Transform child in GetComponentsInChildren<Transform>()) {
 			// Objects with renderers stay active so they can still report becoming visible; their
 			// components are disabled instead.
-			if((!(go.renderer)) && (go != transform)) {
-				go.gameObject.active = false;
+			if((!(child.renderer)) && (child != transform)) {
+				child.gameObject.active = false;
 			}
 		}
 		foreach(HierarchyChildDeactivator childDeactivator in childDeactivators) {
