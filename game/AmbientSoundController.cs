@@ -51,12 +51,12 @@ public class @AmbientSoundController : MonoBehaviour
 		
 		// Procedure-spawned ambient sounds are renamed after getting a fade so the next Find skips
 		// them; without the rename this loop would never end.
-		var obj = GameObject.Find( "Zzz_sound_fromProcedure_AMBIENT" );
-		while( obj != null )
+		var procedureSound = GameObject.Find( "Zzz_sound_fromProcedure_AMBIENT" );
+		while( procedureSound != null )
 		{
-			(obj.AddComponent( typeof(FadeSound) ) as FadeSound).duration = fadeDuration;
-			obj.name = "Zzz_sound_fromProcedure_AMBIENT_fading";
-			obj = GameObject.Find( "Zzz_sound_fromProcedure_AMBIENT" );
+			(procedureSound.AddComponent( typeof(FadeSound) ) as FadeSound).duration = fadeDuration;
+			procedureSound.name = "Zzz_sound_fromProcedure_AMBIENT_fading";
+			procedureSound = GameObject.Find( "Zzz_sound_fromProcedure_AMBIENT" );
 		}
 		
 		if( !audio.isPlaying ) yield break;
