@@ -454,8 +454,8 @@ public class GlobalUpdater : MonoBehaviour
 			Init();
 		}
 		Transform existing = null;
-		List<Transform> list = ((!evil) ? heroes : antiheroes);
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(list);
+		List<Transform> sideHeroes = ((!evil) ? heroes : antiheroes);
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(sideHeroes);
 		while (enumerator.MoveNext())
 		{
 			object item = enumerator.Current;
@@ -469,7 +469,7 @@ public class GlobalUpdater : MonoBehaviour
 				return;
 			}
 		}
-		list.Add(go);
+		sideHeroes.Add(go);
 		(((!evil) ? heroes_hc : antiheroes_hc)).Add(hc);
 	}
 	
@@ -509,8 +509,8 @@ public class GlobalUpdater : MonoBehaviour
 			Init();
 		}
 		Transform existing = null;
-		List<Transform> list = ((!evil) ? activeFollowers : activeAntifollowers);
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(list);
+		List<Transform> sideFollowers = ((!evil) ? activeFollowers : activeAntifollowers);
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(sideFollowers);
 		while (enumerator.MoveNext())
 		{
 			object item = enumerator.Current;
@@ -524,7 +524,7 @@ public class GlobalUpdater : MonoBehaviour
 				return;
 			}
 		}
-		list.Add(go);
+		sideFollowers.Add(go);
 	}
 	
 	public static void UnregisterFollower(Transform go)
