@@ -99,10 +99,10 @@ public class ScriptedProcedure : MonoBehaviour
 	{
 		canUpdate = false;
 		gObject = gameObject;
-		int num = (triggeringSubjects == null) ? 0 : triggeringSubjects.Length;
+		int subjectCount = (triggeringSubjects == null) ? 0 : triggeringSubjects.Length;
 		// The array is rebuilt here, so arrival flags never survive Start. One flag per subject,
 		// matched by index.
-		triggeringSubjectsArrived = new bool[num];
+		triggeringSubjectsArrived = new bool[subjectCount];
 		for (int i = 0; i < triggeringSubjectsArrived.Length; i++)
 		{
 			triggeringSubjectsArrived[i] = false;
@@ -134,40 +134,36 @@ public class ScriptedProcedure : MonoBehaviour
 				destroyInformers = new List<ScriptedProcedure_informer_destroy>();
 			}
 			ScriptedProcedure_informer_destroy scriptedProcedure_informer_destroy = null;
-			GameObject[] array = triggeringSubjects;
-			for (int i = 0; i < array.Length; i++)
+			foreach (GameObject subject in triggeringSubjects)
 			{
-				GameObject gameObject = array[i];
-				if (!(gameObject == null))
+				if (!(subject == null))
 				{
-					scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject.GetComponent(typeof(ScriptedProcedure_informer_destroy));
+					scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)subject.GetComponent(typeof(ScriptedProcedure_informer_destroy));
 					// Reuses an informer that was restored with the subject, so each subject gets
 					// at most one. Only newly added ones are tracked in the list.
 					if (scriptedProcedure_informer_destroy == null)
 					{
-						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)subject.AddComponent(typeof(ScriptedProcedure_informer_destroy));
 						scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
 						destroyInformers.Add(scriptedProcedure_informer_destroy);
 					}
 				}
 			}
-			GameObject[] array2 = secondaryTriggeringSubjects;
-			for (int i = 0; i < array2.Length; i++)
+			foreach (GameObject secondarySubject in secondaryTriggeringSubjects)
 			{
-				GameObject gameObject2 = array2[i];
-				if (!(gameObject2 == null))
+				if (!(secondarySubject == null))
 				{
-					HealthController[] componentsInChildren = gameObject2.GetComponentsInChildren<HealthController>();
+					HealthController[] componentsInChildren = secondarySubject.GetComponentsInChildren<HealthController>();
 					int j = 0;
 					int num = componentsInChildren.Length;
 					while (j < num)
 					{
 						HealthController healthController = componentsInChildren[j];
-						GameObject gameObject3 = healthController.gameObject;
-						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject3.GetComponent(typeof(ScriptedProcedure_informer_destroy));
+						GameObject healthOwner = healthController.gameObject;
+						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)healthOwner.GetComponent(typeof(ScriptedProcedure_informer_destroy));
 						if (scriptedProcedure_informer_destroy == null)
 						{
-							scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject3.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+							scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)healthOwner.AddComponent(typeof(ScriptedProcedure_informer_destroy));
 							scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
 							destroyInformers.Add(scriptedProcedure_informer_destroy);
 						}
@@ -188,46 +184,42 @@ public class ScriptedProcedure : MonoBehaviour
 	{
 		if (triggerEvent == ScriptingProcedureTriggerType.onSubjectsDestroyed)
 		{
-			int num = 0;
+			int informerCount = 0;
 			destroyInformers = new List<ScriptedProcedure_informer_destroy>();
 			ScriptedProcedure_informer_destroy scriptedProcedure_informer_destroy = null;
-			GameObject[] array = triggeringSubjects;
-			for (int i = 0; i < array.Length; i++)
+			foreach (GameObject subject in triggeringSubjects)
 			{
-				GameObject gameObject = array[i];
-				if (!(gameObject == null))
+				if (!(subject == null))
 				{
 					// Unlike OnDeserialized, this adds an informer without checking for an
 					// existing one.
-					scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+					scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)subject.AddComponent(typeof(ScriptedProcedure_informer_destroy));
 					scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
 					destroyInformers.Add(scriptedProcedure_informer_destroy);
-					num++;
+					informerCount++;
 				}
 			}
-			GameObject[] array2 = secondaryTriggeringSubjects;
-			for (int i = 0; i < array2.Length; i++)
+			foreach (GameObject secondarySubject in secondaryTriggeringSubjects)
 			{
-				GameObject gameObject2 = array2[i];
-				if (!(gameObject2 == null))
+				if (!(secondarySubject == null))
 				{
-					HealthController[] componentsInChildren = gameObject2.GetComponentsInChildren<HealthController>();
+					HealthController[] componentsInChildren = secondarySubject.GetComponentsInChildren<HealthController>();
 					int j = 0;
 					int num2 = componentsInChildren.Length;
 					while (j < num2)
 					{
-						GameObject gameObject3 = componentsInChildren[j].gameObject;
-						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)gameObject3.AddComponent(typeof(ScriptedProcedure_informer_destroy));
+						GameObject healthOwner = componentsInChildren[j].gameObject;
+						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)healthOwner.AddComponent(typeof(ScriptedProcedure_informer_destroy));
 						scriptedProcedure_informer_destroy.responsibleScriptedProcedure = this;
 						destroyInformers.Add(scriptedProcedure_informer_destroy);
-						num++;
+						informerCount++;
 						j++;
 					}
 				}
 			}
 			// No subjects to watch means the condition already holds. The restore path handles
 			// this case itself.
-			if (num == 0 && !LevelSerializer.IsDeserializing)
+			if (informerCount == 0 && !LevelSerializer.IsDeserializing)
 			{
 				Execute(true);
 			}
