@@ -243,27 +243,23 @@ public class ScriptedProcedure : MonoBehaviour
 			Execute(true);
 			return;
 		}
-		int num = 0;
-		GameObject[] array = triggeringSubjects;
-		for (int i = 0; i < array.Length; i++)
+		int remainingSubjects = 0;
+		foreach (GameObject subject in triggeringSubjects)
 		{
-			GameObject x = array[i];
-			if (x != null && x != di.gameObject)
+			if (subject != null && subject != di.gameObject)
 			{
-				num++;
+				remainingSubjects++;
 			}
 		}
-		GameObject[] array2 = secondaryTriggeringSubjects;
-		for (int i = 0; i < array2.Length; i++)
+		foreach (GameObject secondarySubject in secondaryTriggeringSubjects)
 		{
-			GameObject x = array2[i];
-			if (x != null && x != di.gameObject)
+			if (secondarySubject != null && secondarySubject != di.gameObject)
 			{
-				num++;
+				remainingSubjects++;
 			}
 		}
 		// Executes when no other subject remains, or when every tracked informer has reported.
-		if (num == 0 || destroyInformers.Count == 0)
+		if (remainingSubjects == 0 || destroyInformers.Count == 0)
 		{
 			Execute(true);
 		}
@@ -274,20 +270,18 @@ public class ScriptedProcedure : MonoBehaviour
 		{
 			return false;
 		}
-		Transform transform = null;
+		Transform followerTransform = null;
 		// Scene 14 counts non-follower FollowerControllers as enemies. 625 is a squared distance,
 		// so the check radius is 25 units.
 		if (Application.loadedLevel == 14)
 		{
-			FollowerController[] array = (FollowerController[])UnityEngine.Object.FindObjectsOfType(typeof(FollowerController));
-			FollowerController[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			FollowerController[] followers = (FollowerController[])UnityEngine.Object.FindObjectsOfType(typeof(FollowerController));
+			foreach (FollowerController followerController in followers)
 			{
-				FollowerController followerController = array2[i];
 				if (followerController.followerType != FollowerType.follower)
 				{
-					transform = followerController.myTransform;
-					if (transform != null && (transform.position - base.transform.position).sqrMagnitude <= 625f)
+					followerTransform = followerController.myTransform;
+					if (followerTransform != null && (followerTransform.position - base.transform.position).sqrMagnitude <= 625f)
 					{
 						return false;
 					}
@@ -297,24 +291,22 @@ public class ScriptedProcedure : MonoBehaviour
 		else
 		{
 			int num = 0;
-			foreach (List<Transform> allEvilUnit in GlobalUpdater.allEvilUnits)
+			foreach (List<Transform> evilUnits in GlobalUpdater.allEvilUnits)
 			{
-				List<Transform> list = allEvilUnit;
-				foreach (Transform current in list)
+				foreach (Transform evilUnit in evilUnits)
 				{
-					transform = current;
 					// num above 1 skips the remaining units. num is set to 10 once a unit within
 					// 25 units is found, and then the outer loop breaks after this list.
-					if (num > 1 || !(transform != null) || !transform.gameObject.active)
+					if (num > 1 || !(evilUnit != null) || !evilUnit.gameObject.active)
 					{
 						continue;
 					}
-					if (!((transform.position - base.transform.position).sqrMagnitude > 625f))
+					if (!((evilUnit.position - base.transform.position).sqrMagnitude > 625f))
 					{
 						num = 10;
 						// A nearby "Antihero" does not block execution, but it still stops further
 						// scanning.
-						if (transform.name != "Antihero")
+						if (evilUnit.name != "Antihero")
 						{
 							return false;
 						}
@@ -357,10 +349,9 @@ public class ScriptedProcedure : MonoBehaviour
 		int num;
 		if (oneTriggeringSubjectSuffice)
 		{
-			bool[] array = triggeringSubjectsArrived;
-			for (int i = 0; i < array.Length; i++)
+			foreach (bool arrived in triggeringSubjectsArrived)
 			{
-				if (array[i])
+				if (arrived)
 				{
 					return true;
 				}
@@ -379,13 +370,11 @@ public class ScriptedProcedure : MonoBehaviour
 	}
 	public bool TotalDurationZero()
 	{
-		C_ScriptedEvent[] array = events;
-		for (int i = 0; i < array.Length; i++)
+		foreach (C_ScriptedEvent scriptedEvent in events)
 		{
-			C_ScriptedEvent c_ScriptedEvent = array[i];
 			// Only delay events with duration over 0 make the procedure timed; every other event
 			// type is assumed instant.
-			if (c_ScriptedEvent.eventType == ScriptingEventType.delay && c_ScriptedEvent.duration > 0)
+			if (scriptedEvent.eventType == ScriptingEventType.delay && scriptedEvent.duration > 0)
 			{
 				return false;
 			}
@@ -394,17 +383,15 @@ public class ScriptedProcedure : MonoBehaviour
 	}
 	public float TotalDurationSum()
 	{
-		float num = 0f;
-		C_ScriptedEvent[] array = events;
-		for (int i = 0; i < array.Length; i++)
+		float durationSum = 0f;
+		foreach (C_ScriptedEvent scriptedEvent in events)
 		{
-			C_ScriptedEvent c_ScriptedEvent = array[i];
-			if (c_ScriptedEvent.eventType == ScriptingEventType.delay)
+			if (scriptedEvent.eventType == ScriptingEventType.delay)
 			{
-				num += c_ScriptedEvent.duration;
+				durationSum += scriptedEvent.duration;
 			}
 		}
-		return num;
+		return durationSum;
 	}
 	public void Update()
 	{
@@ -482,19 +469,17 @@ public class ScriptedProcedure : MonoBehaviour
 		// All-instant lists run synchronously in this call.
 		if (TotalDurationZero())
 		{
-			C_ScriptedEvent[] array = events;
-			for (num = 0; num < array.Length; num++)
+			foreach (C_ScriptedEvent scriptedEvent in events)
 			{
-				C_ScriptedEvent c_ScriptedEvent = array[num];
-				if (c_ScriptedEvent.eventType == ScriptingEventType.instantiateObject && c_ScriptedEvent.instantiateEventData.parent == null && objectThatTriggeredMe != null)
+				if (scriptedEvent.eventType == ScriptingEventType.instantiateObject && scriptedEvent.instantiateEventData.parent == null && objectThatTriggeredMe != null)
 				{
-					c_ScriptedEvent.instantiateEventData.parent = objectThatTriggeredMe;
-					c_ScriptedEvent.Execute(this);
-					c_ScriptedEvent.instantiateEventData.parent = null;
+					scriptedEvent.instantiateEventData.parent = objectThatTriggeredMe;
+					scriptedEvent.Execute(this);
+					scriptedEvent.instantiateEventData.parent = null;
 				}
 				else
 				{
-					c_ScriptedEvent.Execute(this);
+					scriptedEvent.Execute(this);
 				}
 			}
 			DoneExecuting();
@@ -508,9 +493,9 @@ public class ScriptedProcedure : MonoBehaviour
 				endExecutionTime = Time.time + TotalDurationSum() - 0.05f;
 				// Timed execution is handed to a spawned helper, so this object may be destroyed
 				// right after.
-				GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Zzz_scriptedProcedureSaveHelper")) as GameObject;
-				obj.transform.position = base.transform.position;
-				((ScriptedProcedureSaveHelper)obj.GetComponent(typeof(ScriptedProcedureSaveHelper))).Set(gameObject, this);
+				GameObject saveHelperObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Zzz_scriptedProcedureSaveHelper")) as GameObject;
+				saveHelperObject.transform.position = base.transform.position;
+				((ScriptedProcedureSaveHelper)saveHelperObject.GetComponent(typeof(ScriptedProcedureSaveHelper))).Set(gameObject, this);
 				if (destroyAfter)
 				{
 					// gObject guards against destroying the game object twice.
