@@ -160,14 +160,14 @@ public class C_ScriptedEvent {
 				AmbientSoundController ambientController = (AmbientSoundController)UnityEngine.Object.FindObjectOfType(typeof(AmbientSoundController));
 				if (ambientController != null) {
 					ambientController.actualAmbient = sound;
-					FadeSound fs = (FadeSound)((AmbientSoundController)ambientController).GetComponent(typeof(FadeSound));
+					FadeSound fs = (FadeSound)ambientController.GetComponent(typeof(FadeSound));
 					if (fs != null) {
 						fs.FadeOut();
 					}
 				}
 				targetObject = GameObject.Find("Zzz_sound_fromProcedure_AMBIENT");
 				while (targetObject != null) {
-					FadeSound fs = (FadeSound)((GameObject)targetObject).AddComponent(typeof(FadeSound));
+					FadeSound fs = (FadeSound)targetObject.AddComponent(typeof(FadeSound));
 					fs.duration = 3;
 					// Renaming is required so the next Find returns a different object; otherwise
 					// this loop would never end.
@@ -250,8 +250,8 @@ public class C_ScriptedEvent {
 				}
 				// eventValue 0 also stops a non-kinematic body so it does not keep its old
 				// velocity.
-				if (eventValue == 0 && targetObject.rigidbody != null && !((Rigidbody)targetObject.rigidbody).isKinematic) {
-					((Rigidbody)targetObject.rigidbody).velocity = Vector3.zero;
+				if (eventValue == 0 && targetObject.rigidbody != null && !targetObject.rigidbody.isKinematic) {
+					targetObject.rigidbody.velocity = Vector3.zero;
 				}
 			}
 			break;
@@ -295,7 +295,7 @@ public class C_ScriptedEvent {
 					if (fc != null) {
 						// Counts followers within 20 units of the procedure object as saved for
 						// this level.
-						if ((((GameObject)targetObject).transform.position - ((Component)procedureObj).transform.position).magnitude <= 20) {
+						if ((targetObject.transform.position - procedureObj.transform.position).magnitude <= 20) {
 							savedFollowers++;
 						}
 					}
@@ -315,20 +315,20 @@ public class C_ScriptedEvent {
 		}
 		case ScriptingEventType.enableGravity: {
 			if (singleTarget.rigidbody != null) {
-				((Rigidbody)singleTarget.rigidbody).useGravity = true;
+				singleTarget.rigidbody.useGravity = true;
 			}
 			break;
 		}
 		case ScriptingEventType.disableGravity: {
 			if (singleTarget.rigidbody != null) {
-				((Rigidbody)singleTarget.rigidbody).useGravity = false;
+				singleTarget.rigidbody.useGravity = false;
 			}
 			break;
 		}
 		case ScriptingEventType.fadeSound: {
 			targetObject = GameObject.Find("Zzz_sound_fromProcedure_" + eventLabel);
 			while (targetObject != null) {
-				FadeSound fs = (FadeSound)((GameObject)targetObject).AddComponent(typeof(FadeSound));
+				FadeSound fs = (FadeSound)targetObject.AddComponent(typeof(FadeSound));
 				fs.duration = duration;
 				// The appended suffix keeps Find from returning the same object again; eventLabel
 				// is used as written, so it must match the upper-cased name that playSound made.
