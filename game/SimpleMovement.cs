@@ -30,13 +30,13 @@ public class SimpleMovement : MonoBehaviour
 		{
 			targetPos = scriptedMovement.GetTargetPos();
 			speedKoef = scriptedMovement.GetWaypointSpeedKoef();
-			float num = defaultAcceleration * speedKoef;
+			float acceleration = defaultAcceleration * speedKoef;
 			if (rotate)
 			{
 				// A small lerp factor turns the local up axis slowly toward the target.
 				base.transform.up = Vector3.Lerp(base.transform.up, targetPos - base.transform.position, rotateLerpKoef);
 			}
-			myRigidbody.AddForce(Vector3.Normalize(targetPos - base.transform.position) * num);
+			myRigidbody.AddForce(Vector3.Normalize(targetPos - base.transform.position) * acceleration);
 			// Clamping after the force caps speed at maxSpeed whatever the acceleration or
 			// waypoint factor.
 			myRigidbody.velocity = Vector3.ClampMagnitude(myRigidbody.velocity, maxSpeed);
