@@ -47,10 +47,10 @@ public class ScriptedMovementController : MonoBehaviour {
 			return false;
 		}
 		int dogNumber = 0;
-		while (!RuntimeServices.EqualityOperator(waypoints, null) && (actualWaypoint < ((Waypoint[])waypoints).Length && waypoints[actualWaypoint] == null)) {
+		while (!RuntimeServices.EqualityOperator(waypoints, null) && (actualWaypoint < waypoints.Length && waypoints[actualWaypoint] == null)) {
 			SwitchToNextWaypoint();
 			dogNumber++;
-			if (RuntimeServices.op_Equality(waypoints, null) || dogNumber >= ((Waypoint[])waypoints).Length) {
+			if (RuntimeServices.op_Equality(waypoints, null) || dogNumber >= waypoints.Length) {
 				waypoints = null;
 				break;
 			}
@@ -78,7 +78,7 @@ public class ScriptedMovementController : MonoBehaviour {
 	}
 	
 	public virtual Vector3 GetTargetPos() {
-		return !IsAvailable() ? transform.position : ((Component)waypoints[actualWaypoint]).transform.position;
+		return !IsAvailable() ? transform.position : waypoints[actualWaypoint].transform.position;
 	}
 	
 	public virtual float GetWaypointSpeedKoef() {
