@@ -17,7 +17,7 @@ public class C_InstantiateObjectEvent {
 	
 	public virtual void Execute() {
 		if (parent != null && prefab != null) {
-			HeroController hc = (HeroController)((Component)parent).GetComponent(typeof(HeroController));
+			HeroController hc = (HeroController)parent.GetComponent(typeof(HeroController));
 			if (hc != null) {
 				if ((Knockback)prefab.GetComponent(typeof(Knockback)) != null) {
 					hc.KnockbackBlast(prefab);
@@ -32,9 +32,9 @@ public class C_InstantiateObjectEvent {
 					return;
 				}
 			}
-			GameObject gg = (GameObject)UnityEngine.Object.Instantiate(prefab, parent.position, parent.rotation);
+			GameObject instance = (GameObject)UnityEngine.Object.Instantiate(prefab, parent.position, parent.rotation);
 			if (attachToParent)
-				gg.transform.parent = parent;
+				instance.transform.parent = parent;
 		}
 	}
 }
