@@ -290,20 +290,20 @@ public class ScriptedProcedure : MonoBehaviour
 		}
 		else
 		{
-			int num = 0;
+			int listsScanned = 0;
 			foreach (List<Transform> evilUnits in GlobalUpdater.allEvilUnits)
 			{
 				foreach (Transform evilUnit in evilUnits)
 				{
-					// num above 1 skips the remaining units. num is set to 10 once a unit within
-					// 25 units is found, and then the outer loop breaks after this list.
-					if (num > 1 || !(evilUnit != null) || !evilUnit.gameObject.active)
+					// listsScanned above 1 skips the remaining units. listsScanned is set to 10 once a
+					// unit within 25 units is found, and then the outer loop breaks after this list.
+					if (listsScanned > 1 || !(evilUnit != null) || !evilUnit.gameObject.active)
 					{
 						continue;
 					}
 					if (!((evilUnit.position - base.transform.position).sqrMagnitude > 625f))
 					{
-						num = 10;
+						listsScanned = 10;
 						// A nearby "Antihero" does not block execution, but it still stops further
 						// scanning.
 						if (evilUnit.name != "Antihero")
@@ -313,7 +313,7 @@ public class ScriptedProcedure : MonoBehaviour
 					}
 				}
 				// At most two unit lists are scanned, or one once an enemy is found nearby.
-				if (++num >= 2)
+				if (++listsScanned >= 2)
 				{
 					break;
 				}
