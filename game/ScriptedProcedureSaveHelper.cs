@@ -32,16 +32,16 @@ public class @ScriptedProcedureSaveHelper : MonoBehaviour
 	/// Remembers the source object so the copy can be rebuilt after deserialization, then copies
 	/// the source procedure's events and trigger onto this object's procedure and runs it.
 	/// </summary>
-	public virtual void Set( GameObject owtp, ScriptedProcedure p )
+	public virtual void Set( GameObject sourceObject, ScriptedProcedure sourceProcedure )
 	{
-		objWithTargetProcedure = owtp;
+		objWithTargetProcedure = sourceObject;
 		
 		ScriptedProcedure thisProcedure = gameObject.GetComponent(typeof(ScriptedProcedure)) as ScriptedProcedure;
-		thisProcedure.saveAfter = p.saveAfter;
+		thisProcedure.saveAfter = sourceProcedure.saveAfter;
 		thisProcedure.destroyAfter = true;
-		thisProcedure.events = p.events;
+		thisProcedure.events = sourceProcedure.events;
 		
-		thisProcedure.objectThatTriggeredMe = p.objectThatTriggeredMe;
+		thisProcedure.objectThatTriggeredMe = sourceProcedure.objectThatTriggeredMe;
 		thisProcedure.Execute(false);
 	}
 	
