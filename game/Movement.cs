@@ -13,13 +13,13 @@ texture = null;
 public virtual void Update (){
 forward = this.transform.forward;
 // Forward turned 90 degrees about the vertical axis: forward (0,0,1) gives right (1,0,0).
-right = new Vector3(forward.z, (float)0, - forward.x) ;
+right = new Vector3(forward.z, 0, - forward.x) ;
 float hAxis = Input.GetAxisRaw("Horizontal") ;
 float vAxis = Input.GetAxisRaw("Vertical") ;
 Vector3 targetDirection = hAxis * right + vAxis * forward ;
 // Turns at most 200 degrees per second; length follows the input almost at once.
-moveDirection = Vector3.RotateTowards(moveDirection, targetDirection, 200 * 0.0174532924f * Time.deltaTime, (float)1000) ;
-Vector3 velocity = moveDirection * Time.deltaTime * (float)10 ;
+moveDirection = Vector3.RotateTowards(moveDirection, targetDirection, 200 * 0.0174532924f * Time.deltaTime, 1000) ;
+Vector3 velocity = moveDirection * Time.deltaTime * 10 ;
 
 controller.Move(velocity);
 }
