@@ -18,7 +18,7 @@ float hAxis = Input.GetAxisRaw("Horizontal") ;
 float vAxis = Input.GetAxisRaw("Vertical") ;
 Vector3 targetDirection = hAxis * right + vAxis * forward ;
 // Turns at most 200 degrees per second; length follows the input almost at once.
-moveDirection = Vector3.RotateTowards(moveDirection, targetDirection, 200 * 0.0174532924f * Time.deltaTime, 1000) ;
+moveDirection = Vector3.RotateTowards(moveDirection, targetDirection, 200 * Mathf.Deg2Rad * Time.deltaTime, 1000) ;
 Vector3 velocity = moveDirection * Time.deltaTime * 10 ;
 
 controller.Move(velocity);
