@@ -275,8 +275,8 @@ public class GUIController : MonoBehaviour {
 				Color col5 = GUI.color;
 				GUI.color = new Color(col5.r,col5.g,col5.b,alpha5);
 
-				int pauseButtonSize = (int)Mathf.Min(cutsceneIco.height,Screen.height*0.2f);
-				GUI.DrawTexture(new Rect((Screen.width-pauseButtonSize)*0.5f,(Screen.height-pauseButtonSize)*0.5f,pauseButtonSize,pauseButtonSize),cutsceneIco,ScaleMode.ScaleToFit,true);
+				int cutsceneIcoSize = (int)Mathf.Min(cutsceneIco.height,Screen.height*0.2f);
+				GUI.DrawTexture(new Rect((Screen.width-cutsceneIcoSize)*0.5f,(Screen.height-cutsceneIcoSize)*0.5f,cutsceneIcoSize,cutsceneIcoSize),cutsceneIco,ScaleMode.ScaleToFit,true);
 
 				float alpha6 = 1;
 				Color col6 = GUI.color;
