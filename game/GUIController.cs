@@ -583,10 +583,10 @@ public class GUIController : MonoBehaviour {
 
 	public void RewindLevel(bool immediate) { //reload current level or if player finished a level, load currently playing level
 		if (processingTimer > 0 || anotherLevelLoading) return;
-		int b = PersistenceManager.GetLastStartedLevel_buildId();
+		int lastStartedLevel = PersistenceManager.GetLastStartedLevel_buildId();
 		// A negative saved id is passed through as -1 in WhatToLoad.levelId.
-		if (b < 0) StartCoroutine(LoadLevel(-1,immediate,1));
-		else StartCoroutine(LoadLevel(b,immediate,1));
+		if (lastStartedLevel < 0) StartCoroutine(LoadLevel(-1,immediate,1));
+		else StartCoroutine(LoadLevel(lastStartedLevel,immediate,1));
 	}
 
 	public void LoadNextLevel(bool immediate) { //load next level or go to main menu
