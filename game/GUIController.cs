@@ -347,7 +347,7 @@ public class GUIController : MonoBehaviour {
 
 		//Draw the other buttons
 		if (pauseMenuTimer > 0) {
-			bool doWhatIWantWithIt = false;
+			bool levelLoadRequested = false;
 			if (MySettings.NavigationUsingKeys()) {
 				if (MySettings.KeyPressed_UP()) {
 					if (!keyAlreadyPressed) {
@@ -380,9 +380,9 @@ public class GUIController : MonoBehaviour {
 					if (!keyAlreadyPressed) {
 						keyAlreadyPressed = true;
 						switch(selectedPauseMenuButton) {
-						case PauseMenuButton.Rewind: RewindLevel(false); doWhatIWantWithIt = true; break;
-						case PauseMenuButton.Restart: ReloadLevel(false); doWhatIWantWithIt = true; break;
-						case PauseMenuButton.Exit: LoadMainMenu(); doWhatIWantWithIt = true; break;
+						case PauseMenuButton.Rewind: RewindLevel(false); levelLoadRequested = true; break;
+						case PauseMenuButton.Restart: ReloadLevel(false); levelLoadRequested = true; break;
+						case PauseMenuButton.Exit: LoadMainMenu(); levelLoadRequested = true; break;
 						case PauseMenuButton.Resume: PauseMenuButtonPressed(); break;
 						}
 					}
@@ -411,17 +411,17 @@ public class GUIController : MonoBehaviour {
 			if (GUI.Button(rewindButtonRect,rewindMenuButtonTexture,menuGUIStyle)) {
 				RewindLevel(false);
 				selectedPauseMenuButton = PauseMenuButton.Rewind;
-				doWhatIWantWithIt = true;
+				levelLoadRequested = true;
 			}
 			if (GUI.Button(restartButtonRect,restartMenuButtonTexture,menuGUIStyle)) {
 				ReloadLevel(false);
 				selectedPauseMenuButton = PauseMenuButton.Restart;
-				doWhatIWantWithIt = true;
+				levelLoadRequested = true;
 			}
 			if (GUI.Button(exitButtonRect,exitMenuButtonTexture,menuGUIStyle)) {
 				LoadMainMenu();
 				selectedPauseMenuButton = PauseMenuButton.Exit;
-				doWhatIWantWithIt = true;
+				levelLoadRequested = true;
 			}
 
 			//Volume slider
@@ -501,7 +501,7 @@ public class GUIController : MonoBehaviour {
 			}
 
 			//Pause/resume game after reload/rewind/exit button is pressed
-			if (doWhatIWantWithIt) {
+			if (levelLoadRequested) {
 				// Any value above 1 would do for the target here; it keeps the menu opening state
 				// so the fade overlay stays up while the level loads.
 				pauseMenuTimerTarget = pauseButtonsSize-0.1f;
