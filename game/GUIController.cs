@@ -393,7 +393,7 @@ public class GUIController : MonoBehaviour {
 			Rect rewindButtonRect = new Rect(10+x,-pauseButtonsSize+r*pauseButtonsSize*1.25f,pauseButtonsSize,pauseButtonsSize);
 			Rect restartButtonRect = new Rect(10+x,-pauseButtonsSize+r*pauseButtonsSize*2.5f,pauseButtonsSize,pauseButtonsSize);
 			Rect exitButtonRect = new Rect(10+x,-pauseButtonsSize+r*pauseButtonsSize*3.75f,pauseButtonsSize,pauseButtonsSize);
-			Rect pauseMenuButton2Rect = new Rect(10+x,10+r*pauseButtonsSize*4,pauseButtonsSize,pauseButtonsSize);
+			Rect resumeButtonRect = new Rect(10+x,10+r*pauseButtonsSize*4,pauseButtonsSize,pauseButtonsSize);
 			float alpha3 = r;
 			Color col3 = GUI.color;
 			GUI.color = new Color(col3.r,col3.g,col3.b,alpha3);
@@ -402,7 +402,7 @@ public class GUIController : MonoBehaviour {
 				case PauseMenuButton.Rewind: GUI.DrawTexture(rewindButtonRect,rewindMenuButtonTexture,ScaleMode.StretchToFill,true); GUI.DrawTexture(rewindButtonRect,rewindMenuButtonTexture,ScaleMode.StretchToFill,true); break;
 				case PauseMenuButton.Restart: GUI.DrawTexture(restartButtonRect,restartMenuButtonTexture,ScaleMode.StretchToFill,true); GUI.DrawTexture(restartButtonRect,restartMenuButtonTexture,ScaleMode.StretchToFill,true); break;
 				case PauseMenuButton.Exit: GUI.DrawTexture(exitButtonRect,exitMenuButtonTexture,ScaleMode.StretchToFill,true); GUI.DrawTexture(exitButtonRect,exitMenuButtonTexture,ScaleMode.StretchToFill,true); break;
-				case PauseMenuButton.Resume: GUI.DrawTexture(pauseMenuButton2Rect,pauseMenuButtonTexture,ScaleMode.StretchToFill,true); GUI.DrawTexture(pauseMenuButton2Rect,pauseMenuButtonTexture,ScaleMode.StretchToFill,true); break;
+				case PauseMenuButton.Resume: GUI.DrawTexture(resumeButtonRect,pauseMenuButtonTexture,ScaleMode.StretchToFill,true); GUI.DrawTexture(resumeButtonRect,pauseMenuButtonTexture,ScaleMode.StretchToFill,true); break;
 				}
 			}
 			float alpha4 = oldAlpha;
@@ -440,7 +440,7 @@ public class GUIController : MonoBehaviour {
 						selectedPauseMenuButton = PauseMenuButton.Exit;
 						pauseMenuDrawTouchSensor = false;
 					}
-					if (pauseMenuButton2Rect.Contains(mousePos)) {
+					if (resumeButtonRect.Contains(mousePos)) {
 						selectedPauseMenuButton = PauseMenuButton.Resume;
 						pauseMenuDrawTouchSensor = false;
 					}
