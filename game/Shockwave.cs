@@ -46,15 +46,15 @@ public class Shockwave : MonoBehaviour
 		HealthController healthController = (HealthController)other.GetComponent(typeof(HealthController));
 		if (healthController != null)
 		{
-			if ((bool)((HeroController)other.GetComponent(typeof(HeroController))))
+			if ((HeroController)other.GetComponent(typeof(HeroController)))
 			{
 				// Damage falls off linearly with the current size. Example: maxDamage 3 at half
 				// radius deals 1.5. The hero gets the stronger 35 push value.
-				healthController.ApplyDamage((1f - actScale / maxRadius) * (float)maxDamage, base.transform, 35f);
+				healthController.ApplyDamage((1f - actScale / maxRadius) * maxDamage, base.transform, 35f);
 			}
 			else
 			{
-				healthController.ApplyDamage((1f - actScale / maxRadius) * (float)maxDamage, base.transform, 1.1f);
+				healthController.ApplyDamage((1f - actScale / maxRadius) * maxDamage, base.transform, 1.1f);
 			}
 		}
 		else if (other.rigidbody != null && !other.rigidbody.isKinematic)
