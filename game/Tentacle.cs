@@ -60,7 +60,7 @@ public class Tentacle : MonoBehaviour
 		Update();
 		customLineRenderer.UpdateMesh();
 		// An initial random sideways push on the tip so tentacles do not hang still.
-		Rigidbody toBePulled = (Rigidbody)positions[positions.Length-1].rigidbody;
+		Rigidbody toBePulled = positions[positions.Length-1].rigidbody;
 		toBePulled.AddForce(UnityEngine.Random.Range(-300f, 300f)*toBePulled.transform.right*toBePulled.mass);
 		((RopeDeactivator)this.GetComponent(typeof(RopeDeactivator))).Init(parentObj, positions, ((RopeBuilder)this.GetComponent(typeof(RopeBuilder))).segmentSize, endPoint.position-this.transform.position, false);
 	}
@@ -81,7 +81,7 @@ public class Tentacle : MonoBehaviour
 	public virtual void Update (){
 		// Every 30 to 49 frames the tip gets another random sideways push.
 		if(Time.frameCount>=nextMovementFrame){
-			Rigidbody toBePulled = (Rigidbody)positions[positions.Length-1].rigidbody;
+			Rigidbody toBePulled = positions[positions.Length-1].rigidbody;
 			toBePulled.AddForce(UnityEngine.Random.Range(-100f, 100f)*toBePulled.transform.right*toBePulled.mass);
 			nextMovementFrame = Time.frameCount + UnityEngine.Random.Range(30, 50);
 		}
