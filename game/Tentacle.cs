@@ -67,15 +67,15 @@ public class Tentacle : MonoBehaviour
 	
 	public virtual Transform[] BuildTentacle (Transform segmentsParent){
 		Vector3 firstPoint = this.transform.position;
-		Transform[] tentc = ((RopeBuilder)this.GetComponent(typeof(RopeBuilder))).BuildRope(firstPoint, endPoint, false, segmentsParent);
-		for(int i = 0; i<tentc.Length; i++){
-			Transform curSegment = tentc[i];
+		Transform[] segments = ((RopeBuilder)this.GetComponent(typeof(RopeBuilder))).BuildRope(firstPoint, endPoint, false, segmentsParent);
+		for(int i = 0; i<segments.Length; i++){
+			Transform curSegment = segments[i];
 			TentacleSegment tentSegmentScript = (TentacleSegment)curSegment.gameObject.AddComponent(typeof(TentacleSegment));
 			tentSegmentScript.SetTentacleScript(this);
 			tentSegmentScript.SetSegmentId(i);
 			curSegment.gameObject.layer = tentaclesLayerID;
 		}
-		return tentc;
+		return segments;
 	}
 	
 	public virtual void Update (){
@@ -196,7 +196,7 @@ public class Tentacle : MonoBehaviour
 	
 	public virtual void DevourVictim (){
 		if(victim == null) return;
-		HealthController victHet = (HealthController)victim.GetComponent(typeof(HealthController));
+		HealthController victimHealth = (HealthController)victim.GetComponent(typeof(HealthController));
 		AudioClip clip = null;
 		if(notTastyVictim){
 			if(spitUpSounds.Length>0){
@@ -210,8 +210,8 @@ public class Tentacle : MonoBehaviour
 					}else AudioSource.PlayClipAtPoint(clip, this.transform.position);
 				}
 			}
-			if(victHet != null)
-				victHet.ApplyDamage(damageToHero, transform, 0);
+			if(victimHealth != null)
+				victimHealth.ApplyDamage(damageToHero, transform, 0);
 			// The spat out victim gets a velocity scaled by its offset from the base.
 			victim.rigidbody.velocity = (transform.position-victim.position)*2;
 		}else{
@@ -226,8 +226,8 @@ public class Tentacle : MonoBehaviour
 					}else AudioSource.PlayClipAtPoint(clip, this.transform.position);
 				}
 			}
-			if(victHet != null)
-				victHet.ApplyDamage(float.PositiveInfinity, transform, 0);
+			if(victimHealth != null)
+				victimHealth.ApplyDamage(float.PositiveInfinity, transform, 0);
 			else Destroy(victim.gameObject);
 		}
 		victim = null;
