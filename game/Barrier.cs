@@ -89,29 +89,29 @@ public class @Barrier : MonoBehaviour
 		Vector3 ropeCenter	= transform.position;
 		
 		// build rope
-		var tentacleTransforms	= (GetComponent( typeof(RopeBuilder) ) as RopeBuilder).BuildRope( ropeCenter, endPoint, true, segmentsParent );
+		var segmentTransforms	= (GetComponent( typeof(RopeBuilder) ) as RopeBuilder).BuildRope( ropeCenter, endPoint, true, segmentsParent );
 		
 		// Segment count used as a float so the lerp below gets a fractional position.
-		float ropeLength			= tentacleTransforms.Length;
+		float segmentCount			= segmentTransforms.Length;
 		
 		int i;
-		for( i=0; i < tentacleTransforms.Length; i++ )	tentacleTransforms[i].gameObject.layer = gameObject.layer;
+		for( i=0; i < segmentTransforms.Length; i++ )	segmentTransforms[i].gameObject.layer = gameObject.layer;
 		
 		// The first and last two segments keep their joints as built and get no BarrierSegment, so
 		// they never report a break.
-		for( i=2; i < tentacleTransforms.Length-2; i++ )
+		for( i=2; i < segmentTransforms.Length-2; i++ )
 		{
-			CharacterJoint myJoint	= tentacleTransforms[i].GetComponent( typeof(CharacterJoint) ) as CharacterJoint;
+			CharacterJoint myJoint	= segmentTransforms[i].GetComponent( typeof(CharacterJoint) ) as CharacterJoint;
 			// Joints near the middle are weakest: with 20 segments, segment 10 gets breakForce and
 			// segment 2 gets 1.8 times it.
-			myJoint.breakForce	= breakForce != Mathf.Infinity? Mathf.Lerp( breakForce, breakForce*2, Mathf.Abs( i*2.0f/ropeLength - 1 ) ): Mathf.Infinity;
+			myJoint.breakForce	= breakForce != Mathf.Infinity? Mathf.Lerp( breakForce, breakForce*2, Mathf.Abs( i*2.0f/segmentCount - 1 ) ): Mathf.Infinity;
 
-			var t = tentacleTransforms[i];
+			var t = segmentTransforms[i];
 			t.gameObject.AddComponent( typeof(BarrierSegment) );
 			(t.GetComponent( typeof(BarrierSegment) ) as BarrierSegment).SetSegmentId( i );
 		}
 		
-		return tentacleTransforms;
+		return segmentTransforms;
 	}
 	
 	public virtual void Update()
