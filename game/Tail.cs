@@ -44,12 +44,12 @@ public class Tail : MonoBehaviour
 			else{
 				// Point position along the tail from 0 to 1; numPoints of 1 divides zero by zero
 				// here.
-				float nPoints = i/(numPoints-1f);
-				float floatRange = nPoints*(waveAmplitudeMultipliers.Length-1f);
+				float pointCoord = i/(numPoints-1f);
+				float multiplierIndex = pointCoord*(waveAmplitudeMultipliers.Length-1f);
 				// Lerp between the two neighbouring multipliers, with t being how far the point is
 				// past the lower one, in units of a step.
-				amplitudes[i] = waveAmplitude*Mathf.Lerp(waveAmplitudeMultipliers[Mathf.FloorToInt(floatRange)], waveAmplitudeMultipliers[Mathf.CeilToInt(floatRange)],
-              					(nPoints - waveMultStep*Mathf.Floor(floatRange))/waveMultStep);	
+				amplitudes[i] = waveAmplitude*Mathf.Lerp(waveAmplitudeMultipliers[Mathf.FloorToInt(multiplierIndex)], waveAmplitudeMultipliers[Mathf.CeilToInt(multiplierIndex)],
+              					(pointCoord - waveMultStep*Mathf.Floor(multiplierIndex))/waveMultStep);	
 			}
 		lineRenderer = (CustomLineRenderer)this.GetComponent(typeof(CustomLineRenderer));
 		lineRenderer.SetVertexCount(numPoints);
