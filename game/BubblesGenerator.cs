@@ -70,15 +70,15 @@ public class @BubblesGenerator : MonoBehaviour
 	
 	public virtual void GenerateBubble()
 	{
-		Vector3 corr = Vector3.zero;
+		Vector3 spawnPosition = Vector3.zero;
 		switch( shape )
 		{
 		case GeneratorShape.circle:
-			corr = transform.position + (Vector3)(Random.insideUnitCircle * generatorSize / 2);
+			spawnPosition = transform.position + (Vector3)(Random.insideUnitCircle * generatorSize / 2);
 			break;
 		}
 		
-		var newBubble = Instantiate( bubble, corr, transform.rotation ) as GameObject;
+		var newBubble = Instantiate( bubble, spawnPosition, transform.rotation ) as GameObject;
 		
 		// With no positive maximum lifetime, bubbles are not given a timed destroy.
 		if( bubbleLifetimeMax > 0 )
