@@ -6,8 +6,8 @@ public class @Beacon : MonoBehaviour
 {
 	public virtual void OnTriggerEnter( Collider other )
 	{
-		var ts = other.GetComponent( typeof(TentacleSegment) ) as TentacleSegment;
+		var segment = other.GetComponent( typeof(TentacleSegment) ) as TentacleSegment;
 		
-		if( ts != null ) ts.ShrinkTentacle();
+		if( segment != null ) segment.ShrinkTentacle();
 	}
 }
