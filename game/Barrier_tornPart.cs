@@ -21,11 +21,11 @@ public class @Barrier_tornPart : MonoBehaviour
 		customLineRenderer.UpdateMesh();
 	}
 	
-	public virtual void SetPositions( Transform[] p_ )
+	public virtual void SetPositions( Transform[] newPositions )
 	{
 		// May be called before Unity runs Start, so the renderer is fetched here if needed.
 		if( customLineRenderer == null ) Start();
-		positions			= p_;
+		positions			= newPositions;
 		numPoints			= positions.Length;
 		customLineRenderer.SetVertexCount( numPoints );
 	}
