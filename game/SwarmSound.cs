@@ -24,14 +24,13 @@ public class SwarmSound : MonoBehaviour
 		// maxSwarmSize gives 0 and a division by zero in Update.
 		swarmSizeSoundsInterval = maxSwarmSize/swarmSwimSounds.Length;
 		if(controlRigidbody == null){
-			int i=0;
 			// Without an assigned rigidbody, the first player hero is used, and the component
 			// removes itself if none exists.
 			HeroController[] heroes = (HeroController[])FindObjectsOfType(typeof(HeroController));
-			for(int j=heroes.Length; i<j; i++){
-				if(heroes[i].player){
-					controlRigidbody = heroes[i].rigidbody;
-					controlRigidbodyIsEvil = heroes[i].IsEvil();
+			foreach(HeroController hero in heroes){
+				if(hero.player){
+					controlRigidbody = hero.rigidbody;
+					controlRigidbodyIsEvil = hero.IsEvil();
 					break;
 				}
 			}
