@@ -215,11 +215,11 @@ public class SoundTrigger : MonoBehaviour {
 			if (triggerType == SoundTriggerType.battle && battleMusicPlaying == true)
 				break;
 				
-			// Linear ramp: with fadeDuration 3, one and a half seconds in gives vol 0.5 and volume
+			// Linear ramp: with fadeDuration 3, one and a half seconds in gives progress 0.5 and volume
 			// 0.5.
-			float vol = (Time.time-startTime) / fadeDuration;
+			float progress = (Time.time-startTime) / fadeDuration;
 			
-			myAudio.volume = 1 - vol;
+			myAudio.volume = 1 - progress;
 			
 			yield return null;
 		}
