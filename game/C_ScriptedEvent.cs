@@ -192,7 +192,7 @@ public class C_ScriptedEvent {
 		}
 		case ScriptingEventType.assignGuardAreaToFollowers: {
 			// singleTarget is dereferenced here without a null test.
-			guardArea = (GuardArea)((Component)singleTarget).GetComponent(typeof(GuardArea));
+			guardArea = (GuardArea)singleTarget.GetComponent(typeof(GuardArea));
 			if (guardArea != null) {
 				IEnumerator targetEnumerator = multiTargetEventData.targets.GetEnumerator();
 				object current = null;
@@ -258,14 +258,14 @@ public class C_ScriptedEvent {
 		}
 		case ScriptingEventType.loadNextLevel: {
 			GlobalUpdater.enteringTunnel_nextLevel = true;
-			if (singleTarget != null && (GuardArea)((Component)singleTarget).GetComponent(typeof(GuardArea)) != null) {
+			if (singleTarget != null && (GuardArea)singleTarget.GetComponent(typeof(GuardArea)) != null) {
 				int followerCount = 0;
-				guardArea = (GuardArea)((Component)singleTarget).GetComponent(typeof(GuardArea));
-				GlobalUpdater.enteringTunnel_transform = ((Component)procedureObj).transform;
+				guardArea = (GuardArea)singleTarget.GetComponent(typeof(GuardArea));
+				GlobalUpdater.enteringTunnel_transform = procedureObj.transform;
 				IEnumerator followerEnumerator = UnityRuntimeServices.GetEnumerator(GlobalUpdater.activeFollowers);
 				while (followerEnumerator.MoveNext()) {
 					Transform followerTransform = (Transform)RuntimeServices.Coerce(followerEnumerator.Current, typeof(Transform));
-					targetObject = ((Component)followerTransform).gameObject;
+					targetObject = followerTransform.gameObject;
 					UnityRuntimeServices.Update(followerEnumerator, followerTransform);
 					fc = (FollowerController)targetObject.GetComponent(typeof(FollowerController));
 					followerCount++;
@@ -289,7 +289,7 @@ public class C_ScriptedEvent {
 				IEnumerator activeEnumerator = UnityRuntimeServices.GetEnumerator(GlobalUpdater.activeFollowers);
 				while (activeEnumerator.MoveNext()) {
 					Transform activeTransform = (Transform)RuntimeServices.Coerce(activeEnumerator.Current, typeof(Transform));
-					targetObject = ((Component)activeTransform).gameObject;
+					targetObject = activeTransform.gameObject;
 					UnityRuntimeServices.Update(activeEnumerator, activeTransform);
 					fc = (FollowerController)targetObject.GetComponent(typeof(FollowerController));
 					if (fc != null) {
@@ -338,14 +338,14 @@ public class C_ScriptedEvent {
 			break;
 		}
 		case ScriptingEventType.addHeroCell: {
-			if (singleTarget != null && (DynamicHeroCells)((Component)singleTarget).GetComponent(typeof(DynamicHeroCells)) != null) {
-				((DynamicHeroCells)((Component)singleTarget).GetComponent(typeof(DynamicHeroCells))).AddNextCell();
+			if (singleTarget != null && (DynamicHeroCells)singleTarget.GetComponent(typeof(DynamicHeroCells)) != null) {
+				((DynamicHeroCells)singleTarget.GetComponent(typeof(DynamicHeroCells))).AddNextCell();
 			}
 			break;
 		}
 		case ScriptingEventType.removeHeroCell: {
-			if (singleTarget != null && (DynamicHeroCells)((Component)singleTarget).GetComponent(typeof(DynamicHeroCells)) != null) {
-				((DynamicHeroCells)((Component)singleTarget).GetComponent(typeof(DynamicHeroCells))).RemoveLastCell();
+			if (singleTarget != null && (DynamicHeroCells)singleTarget.GetComponent(typeof(DynamicHeroCells)) != null) {
+				((DynamicHeroCells)singleTarget.GetComponent(typeof(DynamicHeroCells))).RemoveLastCell();
 			}
 			break;
 		}
@@ -356,7 +356,7 @@ public class C_ScriptedEvent {
 			break;
 		}
 		case ScriptingEventType.shakeHero: {
-			HeroMovement hm = (HeroMovement)((Component)singleTarget).GetComponent(typeof(HeroMovement));
+			HeroMovement hm = (HeroMovement)singleTarget.GetComponent(typeof(HeroMovement));
 			if (hm != null) {
 				hm.shakeDuration = duration;
 				hm.shakeSpeed = eventValue;
@@ -375,7 +375,7 @@ public class C_ScriptedEvent {
 		}
 		case ScriptingEventType.changeAIMode: {
 			if (singleTarget != null) {
-				HeroController hc = (HeroController)((Component)singleTarget).GetComponent(typeof(HeroController));
+				HeroController hc = (HeroController)singleTarget.GetComponent(typeof(HeroController));
 				if (hc != null) {
 					// 0 to 6 select the modes below in order; any other value, including
 					// fractions, gives none.
@@ -411,7 +411,7 @@ public class C_ScriptedEvent {
 		case ScriptingEventType.enableGravityInWholeHierarchy: {
 			if (singleTarget != null) {
 				int i = 0;
-				Rigidbody[] bodies = ((Component)singleTarget).GetComponentsInChildren<Rigidbody>();
+				Rigidbody[] bodies = singleTarget.GetComponentsInChildren<Rigidbody>();
 				for (int bodies_End = bodies.Length; i < bodies_End; i++) {
 					bodies[i].useGravity = true;
 				}
@@ -420,7 +420,7 @@ public class C_ScriptedEvent {
 		}
 		case ScriptingEventType.applyDamage: {
 			if (singleTarget != null) {
-				HealthController hc = (HealthController)((Component)singleTarget).GetComponent(typeof(HealthController));
+				HealthController hc = (HealthController)singleTarget.GetComponent(typeof(HealthController));
 				if (hc != null) {
 					hc.ApplyDamage(eventValue, singleTarget, 0);
 				}
@@ -429,7 +429,7 @@ public class C_ScriptedEvent {
 		}
 		case ScriptingEventType.playExternalSound: {
 			if (singleTarget != null) {
-				Scripting_ExternalSound externalSound = (Scripting_ExternalSound)((Component)singleTarget).GetComponent(typeof(Scripting_ExternalSound));
+				Scripting_ExternalSound externalSound = (Scripting_ExternalSound)singleTarget.GetComponent(typeof(Scripting_ExternalSound));
 				if (externalSound != null) {
 					externalSound.PlayRandomSound();
 				}
@@ -487,7 +487,7 @@ public class C_ScriptedEvent {
 					fc = (FollowerController)followerItem;
 					// A squared distance of 25 means followers within 5 units of the procedure
 					// object enter the tunnel.
-					if ((((Component)fc).transform.position - ((Component)procedureObj).transform.position).sqrMagnitude <= 25) {
+					if ((fc.transform.position - procedureObj.transform.position).sqrMagnitude <= 25) {
 						fc.enteringTunnel = true;
 					}
 				}
@@ -506,7 +506,7 @@ public class C_ScriptedEvent {
 				}
 			}
 			// The tunnel point defaults to the procedure object when there is no singleTarget.
-			GlobalUpdater.enteringTunnel_transform = singleTarget != null ? singleTarget : ((Component)procedureObj).transform;
+			GlobalUpdater.enteringTunnel_transform = singleTarget != null ? singleTarget : procedureObj.transform;
 			break;
 		}
 		case ScriptingEventType.unlockAchievement: {
