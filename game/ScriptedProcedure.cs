@@ -155,8 +155,7 @@ public class ScriptedProcedure : MonoBehaviour
 				{
 					HealthController[] componentsInChildren = secondarySubject.GetComponentsInChildren<HealthController>();
 					int j = 0;
-					int num = componentsInChildren.Length;
-					while (j < num)
+					while (j < componentsInChildren.Length)
 					{
 						HealthController healthController = componentsInChildren[j];
 						GameObject healthOwner = healthController.gameObject;
@@ -205,8 +204,7 @@ public class ScriptedProcedure : MonoBehaviour
 				{
 					HealthController[] componentsInChildren = secondarySubject.GetComponentsInChildren<HealthController>();
 					int j = 0;
-					int num2 = componentsInChildren.Length;
-					while (j < num2)
+					while (j < componentsInChildren.Length)
 					{
 						GameObject healthOwner = componentsInChildren[j].gameObject;
 						scriptedProcedure_informer_destroy = (ScriptedProcedure_informer_destroy)healthOwner.AddComponent(typeof(ScriptedProcedure_informer_destroy));
@@ -346,7 +344,6 @@ public class ScriptedProcedure : MonoBehaviour
 	}
 	public bool RequiredTrrigeringSubjectsArrived()
 	{
-		int num;
 		if (oneTriggeringSubjectSuffice)
 		{
 			foreach (bool arrived in triggeringSubjectsArrived)
@@ -359,9 +356,9 @@ public class ScriptedProcedure : MonoBehaviour
 			return false;
 		}
 		// Null subjects count as already arrived. With no subjects, this returns true.
-		for (num = 0; num < triggeringSubjects.Length; num++)
+		for (int i = 0; i < triggeringSubjects.Length; i++)
 		{
-			if (!triggeringSubjectsArrived[num] && triggeringSubjects[num] != null)
+			if (!triggeringSubjectsArrived[i] && triggeringSubjects[i] != null)
 			{
 				return false;
 			}
@@ -448,14 +445,14 @@ public class ScriptedProcedure : MonoBehaviour
 		}
 		// Clearing arrival flags and removing informers first means a repeat trigger must gather
 		// all subjects again.
-		int num = 0;
+		int i = 0;
 		if (triggeringSubjectsArrived != null)
 		{
-			num = 0;
-			while (num < triggeringSubjectsArrived.Length)
+			i = 0;
+			while (i < triggeringSubjectsArrived.Length)
 			{
-				triggeringSubjectsArrived[num] = false;
-				num++;
+				triggeringSubjectsArrived[i] = false;
+				i++;
 			}
 		}
 		if (destroyInformers != null)
