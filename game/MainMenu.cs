@@ -202,7 +202,6 @@ public class MainMenu : MonoBehaviour
 		{
 			OuyaIAP.GetPurchaseInfo();
 		}
-		// -2 is Unity's SleepTimeout.SystemSetting value.
 		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		onePixBlackTexture = new Texture2D(1, 1);
 		onePixBlackTexture.SetPixel(0, 0, Color.black);
