@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class @AlignCenterOfMassToPivot : MonoBehaviour
+public class AlignCenterOfMassToPivot : MonoBehaviour
 {
 	public virtual void Start()
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [RequireComponent(typeof(AudioSource))]
-public class @AmbientSoundController : MonoBehaviour
+public class AmbientSoundController : MonoBehaviour
 {
 	[HideInInspector]
 	[SerializeThis]

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class @AnimatedTexture : MonoBehaviour
+public class AnimatedTexture : MonoBehaviour
 {
 	[DoNotSerialize]
 	public int uvAnimationTileX = 24;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [AddComponentMenu("Hero/Antifollowers boundary")]
-public class @AntifollowersBoundary : MonoBehaviour
+public class AntifollowersBoundary : MonoBehaviour
 {
 	/// <summary>
 	/// The hero counts as in semi-foam every physics step it stays inside this trigger.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
 [System.Serializable]
-public class @AntiheroController : MonoBehaviour
+public class AntiheroController : MonoBehaviour
 {
 }

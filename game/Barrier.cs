@@ -5,7 +5,7 @@ using UnityEngine;
 [RequireComponent(typeof(RopeDeactivator))]
 [RequireComponent(typeof(RopeBuilder))]
 [AddComponentMenu("Hero/Barrier")]
-public class @Barrier : MonoBehaviour
+public class Barrier : MonoBehaviour
 {
 	[DoNotSerialize]
 	public float[] width			= { 0.6f, 0.4f };

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [AddComponentMenu("Hero/Barrier segment")]
-public class @BarrierSegment : MonoBehaviour
+public class BarrierSegment : MonoBehaviour
 {
 	private Tentacle barrier;
 	private int segmentId;

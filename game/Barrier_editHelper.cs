@@ -4,7 +4,7 @@ using UnityEngine;
 [ExecuteInEditMode]
 [RequireComponent(typeof(Barrier))]
 [AddComponentMenu("Hero/Barrier edit helper")]
-public class @Barrier_editHelper : MonoBehaviour
+public class Barrier_editHelper : MonoBehaviour
 {
 	public virtual void Start()
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [RequireComponent(typeof(CustomLineRenderer))]
-public class @Barrier_tornPart : MonoBehaviour
+public class Barrier_tornPart : MonoBehaviour
 {
 	private Transform[] positions;
 	

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [AddComponentMenu("Hero/Basic particle")]
-public class @BasicParticle : MonoBehaviour
+public class BasicParticle : MonoBehaviour
 {
 	[DoNotSerialize]
 	public Texture[] textures;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [AddComponentMenu("Hero/Beacon")]
-public class @Beacon : MonoBehaviour
+public class Beacon : MonoBehaviour
 {
 	public virtual void OnTriggerEnter( Collider other )
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [AddComponentMenu("Hero/Bubbles egnerator")]
-public class @BubblesGenerator : MonoBehaviour
+public class BubblesGenerator : MonoBehaviour
 {
 	[DoNotSerialize]
 	public float objectsPerSecond			= 1;

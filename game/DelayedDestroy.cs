@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class @DelayedDestroy : MonoBehaviour
+public class DelayedDestroy : MonoBehaviour
 {
 	// Seconds of game time from Start until the object is destroyed.
 	public float delay;

@@ -3,7 +3,7 @@ using UnityEngine;
 // Added to a sound object it fades its AudioSource out on start. One placed disabled in the
 // scene (as on the ambient controller) waits for FadeOut.
 [System.Serializable]
-public class @FadeSound : MonoBehaviour
+public class FadeSound : MonoBehaviour
 {
 	public float duration = 1;
 	

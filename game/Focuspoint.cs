@@ -3,7 +3,7 @@ using UnityEngine;
 // Registered with GlobalUpdater while enabled.
 [System.Serializable]
 [AddComponentMenu("Hero/Focuspoint")]
-public class @Focuspoint : MonoBehaviour
+public class Focuspoint : MonoBehaviour
 {
 	public virtual void OnEnable()
 	{

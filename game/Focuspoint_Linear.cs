@@ -3,7 +3,7 @@ using UnityEngine;
 // Registered with GlobalUpdater while enabled.
 [System.Serializable]
 [AddComponentMenu("Hero/Focuspoint linear")]
-public class @Focuspoint_Linear : MonoBehaviour
+public class Focuspoint_Linear : MonoBehaviour
 {
 	public virtual void OnEnable()
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [AddComponentMenu("Hero/Rope builder")]
-public class @RopeBuilder : MonoBehaviour
+public class RopeBuilder : MonoBehaviour
 {
 	// Longest distance between two neighbouring segments.
 	[DoNotSerialize]

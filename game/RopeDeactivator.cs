@@ -4,7 +4,7 @@ using UnityEngine;
 // so its bodies stay still, and on again when the area comes into view.
 [System.Serializable]
 [AddComponentMenu("Hero/Rope deactivator")]
-public class @RopeDeactivator : MonoBehaviour
+public class RopeDeactivator : MonoBehaviour
 {
 	private GameObject segments;
 	private Transform[] points;

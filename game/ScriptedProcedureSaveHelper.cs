@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class @ScriptedProcedureSaveHelper : MonoBehaviour
+public class ScriptedProcedureSaveHelper : MonoBehaviour
 {
 	[SerializeThis]
 	public GameObject objWithTargetProcedure;
