@@ -409,7 +409,7 @@ public class MainMenu : MonoBehaviour
 							// The momentum scroll stops once menuTop passes one spacing beyond
 							// either end. The far end is limited by both unlocked levels and the
 							// number of playable scenes.
-							if (menuTop < (float)(-Mathf.Min(numLevelsFinished + 1, Application.levelCount - 3)) * previewsSpacing || (double)menuTop > (double)previewsSpacing)
+							if (menuTop < (float)(-Mathf.Min(numLevelsFinished + 1, Application.levelCount - 3)) * previewsSpacing || menuTop > previewsSpacing)
 							{
 								menuTopSpeed = 0f;
 								menuTopTarget = Mathf.Clamp(menuTopTarget, (float)(-Mathf.Min(numLevelsFinished + 1, Application.levelCount - 3)) * previewsSpacing, previewsSpacing);
@@ -994,7 +994,7 @@ public class MainMenu : MonoBehaviour
 			{
 				// Lifting the finger with speed at or below 0.5 cancels the fling, so a slow
 				// release settles instead of drifting.
-				if (lastTouchPos != Vector2.zero && !((double)Mathf.Abs(menuTopSpeed) > 0.5))
+				if (lastTouchPos != Vector2.zero && !(Mathf.Abs(menuTopSpeed) > 0.5))
 				{
 					menuTopSpeed = 0f;
 				}
